@@ -58,7 +58,7 @@ namespace Parser
 			valor=0;
 	}
 
-	public ValorStack(string s,TokenTipo t, ValorStack[] h)
+	public ValorStack(string s,TokenTipo t, params ValorStack[] h)
 	{
 		tipo=t;
 		token=s;

@@ -168,13 +168,13 @@ namespace SmartSciCalc
       if (indicadores == null)
         return;
       indicadores.Location = new Point(0,0);
-      indicadores.Size = new Size(this.Width,ALTURAINDICADORES);
+      indicadores.Size = new Size(this.ClientSize.Width,ALTURAINDICADORES);
       stackView.Location = new Point(0,ALTURAINDICADORES);
       // The stack view takes whatever height is left between the indicator strip and the entry
       // area.
-      stackView.Size = new Size(this.Width,this.Height - ALTURAINDICADORES - calcEntry.Altura);
-      calcEntry.Location = new Point(0,this.Height - calcEntry.Altura);
-      calcEntry.Size = new Size(this.Width,calcEntry.Altura);
+      stackView.Size = new Size(this.ClientSize.Width,this.ClientSize.Height - ALTURAINDICADORES - calcEntry.Altura);
+      calcEntry.Location = new Point(0,this.ClientSize.Height - calcEntry.Altura);
+      calcEntry.Size = new Size(this.ClientSize.Width,calcEntry.Altura);
     }
 
     public void OnAlturaEntry(int h)
@@ -355,6 +355,7 @@ namespace SmartSciCalc
       this.Controls.Add(this.calcEntry);
       this.Controls.Add(this.stackView);
       this.Controls.Add(this.indicadores);
+      PosicionaControles();
 
       foreach (string s in memoriasPorDefecto)
       {

@@ -5,24 +5,6 @@ using System.Windows.Forms;
 namespace SmartSciCalc
 {
 	/// <summary>
-	/// Selects what the next Enter key does in DoEnter: push the cursor point, finish a figure, or
-	/// finish a zoom box.
-	/// </summary>
-	public enum WorkingMode
-	{	
-		PushPoint=0,
-		CreateLineInicio=10,
-		CreateLineFinal=11,
-		ZoomFinal=12
-	};
-	
-	/// <summary>
-	/// Used by DoEnter once both corner points are on the stack; afterwards the top stack entry is
-	/// popped and cast to Renderizable.
-	/// </summary>
-	public delegate EntradaStack EvalDelegate(object sender);
-	
-	/// <summary>
 	/// Summary description for Graph.
 	/// </summary>
 	public class Graph: Form

@@ -177,7 +177,7 @@ namespace SmartSciCalc
 
             string s;
 
-            if (FormCalc.modoAngulo == AngularMode.Radianes)
+            if (FormCalc.modoAngulo == FormCalc.ModoAngulo.ModoRadianes)
                 s = "Rad";
             else s = "Deg";
             e.Graphics.DrawString(s, form.Font, brushBlack, x, 0);

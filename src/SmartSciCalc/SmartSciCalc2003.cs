@@ -18,7 +18,7 @@ namespace SmartSciCalc {
             return a.valor;
         }
 
-        public SmartSciCalc.Parser.ValorStack ClonarRec(FormCalc form,Hashtable matches,SmartSciCalc.Parser.ValorStack valor,Pattern pat) {
+        public Parser.ValorStack ClonarRec(FormCalc form,Hashtable matches,Parser.ValorStack valor,Pattern pat) {
             bool aplicada=false;
  
             // A token "##a_b" is replaced by the match bound under the part after the underscore,
@@ -50,7 +50,7 @@ namespace SmartSciCalc {
             }
             return clon;
         }
-        public SmartSciCalc.Parser.ValorStack Clonar(FormCalc form,Hashtable matches,Pattern pattern)
+        public Parser.ValorStack Clonar(FormCalc form,Hashtable matches,Pattern pattern)
 		{
             if (valor.token=="Error") {
                 FormCalc.Error (ErrorCalc.ErrorCalcNotAFunction);
