@@ -136,6 +136,7 @@ namespace Parser
 					if (blancoEncontrado.Value != "" && blancoEncontrado.Index == 0)
 					{
 						bBlancosDelante=true;
+						idx += blancoEncontrado.Length;
 						str = str.Substring(blancoEncontrado.Length);
 					}
 

@@ -10,8 +10,9 @@ namespace SmartSciCalc {
 		ArrayList stack;
 
 		/// <summary>
-		/// The history is one process-wide chain shared by every form; current is the snapshot that
-		/// matches the state now shown.
+		/// The history is one process-wide chain shared by every form; current is the last action
+		/// that is applied. A node holds the stack before its action while the action is applied,
+		/// and the stack after it once it is undone.
 		/// </summary>
 		static Undo current = null;
 
@@ -28,14 +29,18 @@ namespace SmartSciCalc {
 		}
 
 		public static void Push(FormCalc form) {
+			// The first push also lays the floor that Pop never moves past.
+			if(current == null) new Undo(form);
 			new Undo(form);
 		}
 
 		public static void Pop(FormCalc form) {
 			if(CanUndo()) {
-				// Restores the snapshot held by current, then steps back; Redo does the reverse
-				// order, stepping forward first and then restoring.
+				// Restores the stack before current's action, keeps the one after it for Redo,
+				// then steps back; Redo does the reverse.
+				ArrayList despues = form.SaveUndo();
 				form.RestoreUndo(current.stack);
+				current.stack = despues;
 				current = current.prev;
 			}
 		}
@@ -43,13 +48,13 @@ namespace SmartSciCalc {
 		public static void Redo(FormCalc form) {
 			if(CanRedo()) {
 				current = current.next;
+				ArrayList antes = form.SaveUndo();
 				form.RestoreUndo(current.stack);
+				current.stack = antes;
 			}
 		}
 
 		public static bool CanUndo() {
-			// The first snapshot has no prev, so it is a floor that Pop never moves past; at least
-			// two pushes are needed before undo is possible.
 			return current!=null && current.prev!=null;
 		}
 

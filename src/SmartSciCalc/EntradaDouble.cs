@@ -25,6 +25,10 @@ namespace SmartSciCalc
 		{
 			return valor;
 		}
+		public override double ToRadianes()
+		{
+			return FormCalc.modoAngulo == FormCalc.ModoAngulo.ModoSexagesimal ? FormCalc.RAD(valor) : valor;
+		}
 		public override bool IsReal()
 		{
 			return true;

@@ -1411,11 +1411,19 @@ namespace SmartSciCalc
         {
           parameterFunction = o.parameter;
           currentUnits = null;
-          // Any failure inside a function is rethrown as ErrorCalcInFunction, so the original
-          // exception type and message are not passed on.
+          // A calculator error, a user abort and a Return pass on as they are; any other failure
+          // inside a function is rethrown as ErrorCalcInFunction.
           try
           {
             o.evalDelegate(this);
+          }
+          catch (ApplicationException)
+          {
+            throw;
+          }
+          catch (ReturnException)
+          {
+            throw;
           }
           catch (Exception)
           {

@@ -225,7 +225,7 @@ namespace SmartSciCalc {
             // "Chs" is another name for Neg.
             Add(new FuncionCalculadora("Chs", 1, false, true, "Set the sign of the number", new EvalDelegate(Funciones.Neg)));
             Add(new FuncionCalculadora("10^", 2, false, true, "To enter numbers in scientific notation <regX>*10^<regY>", new EvalDelegate(Funciones.Eleve10)));
-            Add(new FuncionCalculadora("Asinh", 1, false, true, "Hiperbolic arc sin", new EvalDelegate(Funciones.Atanh)));
+            Add(new FuncionCalculadora("Asinh", 1, false, true, "Hiperbolic arc sin", new EvalDelegate(Funciones.Asinh)));
             Add(new FuncionCalculadora("Acosh", 1, false, true, "Hiperbolic arc cos", new EvalDelegate(Funciones.Acosh)));
             Add(new FuncionCalculadora("Atanh", 1, false, true, "Hiporbolic atan", new EvalDelegate(Funciones.Atanh)));
             Add(new FuncionCalculadora("!", 1, false, true, "factorial of a number <regX>*(<regX>-1)*...*1", new EvalDelegate(Funciones.Factorial)));

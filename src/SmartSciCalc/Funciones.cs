@@ -414,9 +414,8 @@ namespace SmartSciCalc
 		}
 
 		/// <summary>
-		/// Despite its name, this rounds to nd decimals using Math.Round, rather than truncating.
-		/// The top of the stack is the digit count and the value sits beneath it. For 3.14159 with
-		/// nd = 2: pot = 100, Round(314.159) = 314, result 3.14.
+		/// Truncates to nd decimals. The top of the stack is the digit count and the value sits
+		/// beneath it. For 2.678 with nd = 2: pot = 100, Truncate(267.8) = 267, result 2.67.
 		/// </summary>
 		public static EntradaStack Trunc(FormCalc form)
 		{
@@ -429,14 +428,15 @@ namespace SmartSciCalc
 			// Execution continues past the error call only if FormCalc.Error returns, in which
 			// case the digit count is converted with ToInteger anyway.
 			double pot = Math.Pow(10,nd.ToInteger());
-			double valor = Math.Round(pot*n.ToDouble())/pot;
+			double valor = Math.Truncate(pot*n.ToDouble())/pot;
 			return form.pushStack(valor).SetLabel("Trunc("+n+","+nd+")");
 		}		
 
 		/// <summary>
 		/// The top of the stack is the divisor bd and the dividend nd is beneath it.
-		/// Math.IEEERemainder can return a negative value, and that value is shifted by bd into the
-		/// divisor's range. Example: 7 mod 4 gives IEEERemainder(7,4) = -1, then 4 + -1 = 3.
+		/// Math.IEEERemainder can return a value of the other sign than the divisor, and that value
+		/// is shifted by bd into the divisor's range. Example: 7 mod 4 gives IEEERemainder(7,4) =
+		/// -1, then 4 + -1 = 3; 7 mod -4 gives -1.
 		/// </summary>
 		public static EntradaStack Mod(FormCalc form)
 		{
@@ -444,27 +444,20 @@ namespace SmartSciCalc
 			EntradaStack nd = form.popStack();
 			double op1 = bd.ToDouble();
 			double n = nd.ToDouble();
-			// When both values are negative, both signs are flipped before taking the remainder.
-			if (op1<0 && n<0)
-			{
-				op1 = -op1;
-				n = -n;
-			}
 			double r = Math.IEEERemainder(n,op1);
-			double valor = (r<0)?(double)bd+r:r;
+			double valor = (r!=0 && (r<0)!=(op1<0))?op1+r:r;
 			return form.pushStack(valor).SetLabel("Mod("+nd+","+bd+")");
 		}
 
 		/// <summary>
-		/// The top entry is passed as the dividend and the entry beneath as the divisor, which is
-		/// the opposite of Mod's order.
+		/// The top entry is the divisor and the entry beneath the dividend, as in Mod.
 		/// </summary>
 		public static EntradaStack IEEERemainder(FormCalc form)
 		{
 			EntradaStack bd = form.popStack();
 			EntradaStack nd = form.popStack();
-			double valor = Math.IEEERemainder((double)bd,(double)nd);
-			return form.pushStack(valor).SetLabel("IEEERemainder("+bd+","+nd+")");
+			double valor = Math.IEEERemainder((double)nd,(double)bd);
+			return form.pushStack(valor).SetLabel("IEEERemainder("+nd+","+bd+")");
 		}		
 
 		public static EntradaStack Inv(FormCalc form)
@@ -1122,13 +1115,13 @@ namespace SmartSciCalc
 		}
 
 		/// <summary>
-		/// The index is popped first, so register i+1 afterwards refers to the position the entry
-		/// had counting the index itself.
+		/// The index counts from 0 at the entry just below it, as in the array Stack makes; once
+		/// the index is popped that entry is register i.
 		/// </summary>
 		public static EntradaStack StackNth(FormCalc form)
 		{
 			EntradaStack i = form.popStack();
-			return form.pushStack(form.GetReg(i.ToInteger()+1)).SetLabel("Stack ["+i+"]");
+			return form.pushStack(form.GetReg(i.ToInteger())).SetLabel("Stack ["+i+"]");
 		}
 
 		/// <summary>

@@ -22,11 +22,7 @@ namespace SmartSciCalc
 
 		public override string ToString()
 		{
-			// This value is overwritten by the next line, so the error code is not part of the
-			// text.
 			string t = "Error: " + errorCode.ToString();
-			
-			t = base.ToString();			
 			t += "->" + mensaje;
 			
 			if(obj != null) 
@@ -831,9 +827,9 @@ namespace SmartSciCalc
                             }
                             else
                             {
-                                // Undo is pushed before anything except REDO, so redoing does not
-                                // overwrite the undo state it depends on.
-                                if (LabelFunction.Text.ToUpper() != "REDO") PushUndo();
+                                // Undo is pushed before anything except UNDO and REDO, so they do
+                                // not overwrite the undo state they depend on.
+                                if (LabelFunction.Text.ToUpper() != "REDO" && LabelFunction.Text.ToUpper() != "UNDO") PushUndo();
 
                                 if (!bEntradaTerminada)
                                 {
@@ -842,7 +838,6 @@ namespace SmartSciCalc
                                 }
                                 else
                                 {
-                                    if (LabelFunction.Text.ToUpper() != "REDO") PushUndo();
                                     listener.EvalFunction(functionObject.ToString());
                                     listener.AddLog(functionObject.ToString());
                                     Refresh();

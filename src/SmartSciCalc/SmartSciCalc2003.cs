@@ -278,10 +278,10 @@ namespace SmartSciCalc {
             // Phi here is the area from 0 to x, an odd function, so negative x uses the mirrored
             // value.
             if (x<0) return -Phi (-x);
-            // Below 0.1 the series is used, above 2.2 the tail form, and the continued fraction in
-            // between.
-            if (x<0.1) return PhiMin (x);
-            if (x>2.2) return PhiMax (x);
+            // Below 0.8 the series is used, above 5 the tail form, and the continued fraction in
+            // between, where each is good to 1e-6.
+            if (x<0.8) return PhiMin (x);
+            if (x>5) return PhiMax (x);
             return PhiMed (x);
         }
         public static double Erf(double x) {

@@ -14,6 +14,9 @@ namespace SmartSciCalc.Tests
 	/// </summary>
 	public static class Calc
 	{
+		// Kept alive: a collected FormCalc's finalizer clears FormCalc.theFormCalc.
+		static List<FormCalc> creadas = new List<FormCalc>();
+
 		public static FormCalc Nueva(bool borrarEstado = true)
 		{
 			if ( borrarEstado )
@@ -22,7 +25,9 @@ namespace SmartSciCalc.Tests
 				File.Delete(Path.Combine(FormCalc.GetPath(), "Calc.xml"));
 			}
 			GrupoFunciones.allGrupos.Clear();
-			return new FormCalc();
+			FormCalc f = new FormCalc();
+			creadas.Add(f);
+			return f;
 		}
 
 		public static void Tecla(FormCalc f, Keys k)
@@ -41,13 +46,53 @@ namespace SmartSciCalc.Tests
 			Tecla(f, Keys.Enter);
 		}
 
+		public static void Escape(FormCalc f)
+		{
+			f.calcEntry.OnKeyPress(f, f, new KeyPressEventArgs((char)27));
+		}
+
 		/// <summary>
-		/// Chooses a function in its group with the arrow keys, as a user does, and applies it.
+		/// Chooses a function in its group, as Up/Down and Left/Right do, and applies it with
+		/// Enter; a group inside another is written "More/Stat" and is entered with Enter.
 		/// </summary>
 		public static void Funcion(FormCalc f, string grupo, string funcion)
 		{
-			f.calcEntry.SelectFunctionInGUI(grupo, funcion);
+			string[] ruta = grupo.Split('/');
+			f.calcEntry.SelectFunctionInGUI(ruta[0], ruta.Length > 1 ? ruta[1] : funcion);
+			for ( int i = 1; i < ruta.Length; i++ )
+			{
+				Tecla(f, Keys.Enter);
+				Elegir(f, i + 1 < ruta.Length ? ruta[i + 1] : funcion);
+			}
 			Tecla(f, Keys.Enter);
+		}
+
+		public static void Elegir(FormCalc f, string funcion)
+		{
+			GrupoFunciones g = f.calcEntry.grupoFunciones;
+			for ( int j = 0; j < g.Count; j++ )
+				if ( g[j].ToString() == funcion )
+				{
+					f.calcEntry.numFuncion = j;
+					f.calcEntry.SetLabelFunction();
+					return;
+				}
+			throw new System.ArgumentException(funcion + " not in " + g);
+		}
+
+		/// <summary>
+		/// Ends the entry line as Enter or a short F9 does, with t as its text.
+		/// </summary>
+		public static bool Linea(FormCalc f, string t)
+		{
+			f.textoEntrada = t;
+			f.bEntradaTerminada = false;
+			return f.TerminarEntrada();
+		}
+
+		public static void Menu(FormCalc f, string manejador)
+		{
+			typeof(FormCalc).GetMethod(manejador, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(f, new object[] { f, System.EventArgs.Empty });
 		}
 
 		public static string Cima(FormCalc f)
@@ -87,6 +132,9 @@ namespace SmartSciCalc.Tests
 		static string TextoDe(Control c)
 		{
 			string s = "";
+			foreach ( var campo in c.GetType().GetFields(System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.DeclaredOnly) )
+				if ( campo.FieldType == typeof(string) )
+					s += campo.GetValue(c) + " ";
 			foreach ( Control h in c.Controls )
 				s += h.Text + TextoDe(h);
 			return s;

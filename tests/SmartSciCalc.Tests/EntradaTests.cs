@@ -1,0 +1,97 @@
+using System.Windows.Forms;
+using Xunit;
+
+namespace SmartSciCalc.Tests
+{
+	public class EntradaTests
+	{
+		[Fact]
+		public void NumbersAreTypedPushedAndDivided()
+		{
+			FormCalc f = Calc.Nueva();
+			Calc.Numero(f, "12");
+			Calc.Numero(f, "3");
+			Calc.Funcion(f, "Op", "/");
+			Assert.Equal("4", Calc.Cima(f));
+			Assert.Equal("12/3", f.GetReg(0).label);
+		}
+
+		[Fact]
+		public void F8TypesThePointThenChangesTheSign()
+		{
+			FormCalc f = Calc.Nueva();
+			foreach ( Keys k in new Keys[] { Keys.D1, Keys.F8, Keys.D5, Keys.F8, Keys.Enter } )
+				Calc.Tecla(f, k);
+			Assert.Equal(-1.5, f.GetReg(0).ToDouble());
+		}
+
+		[Fact]
+		public void EscapeDeletesATypedCharacterOrDropsX()
+		{
+			FormCalc f = Calc.Nueva();
+			Calc.Numero(f, "7");
+			Calc.Tecla(f, Keys.D1);
+			Calc.Tecla(f, Keys.D2);
+			Calc.Escape(f);
+			Calc.Tecla(f, Keys.Enter);
+			Assert.Equal("1", Calc.Cima(f));
+			Calc.Escape(f);
+			Assert.Equal("7", Calc.Cima(f));
+			Assert.Equal(1, f.SizeStack());
+		}
+
+		[Fact]
+		public void TooFewArgumentsShowStackEmptyAndPutTheStackBack()
+		{
+			FormCalc f = Calc.Nueva();
+			Calc.Numero(f, "5");
+			var cajas = Calc.Dialogos(f, () => Calc.Funcion(f, "Op", "+"));
+			Assert.Contains(cajas, c => c.Contains("Stack empty"));
+			Assert.Equal(1, f.SizeStack());
+			Assert.Equal("5", Calc.Cima(f));
+		}
+
+		[Fact]
+		public void LetterEntryMultiTapsAName()
+		{
+			FormCalc f = Calc.Nueva();
+			f.calcEntry._OnKeyDown(new KeyEventArgs(Keys.F9));
+			CalcEntry.TimerAlpha(f.calcEntry);
+			f.calcEntry._OnKeyUp(new KeyEventArgs(Keys.F9));
+			Assert.True(f.IsEntradaAlpha());
+			Calc.Tecla(f, Keys.D2);
+			Calc.Tecla(f, Keys.D2);
+			Calc.Tecla(f, Keys.Enter);
+			Assert.IsType<EntradaNombre>(f.GetReg(0));
+			Assert.Equal("B", Calc.Cima(f));
+		}
+
+		[Fact]
+		public void EveryKindOfLineIsReadByFromString()
+		{
+			FormCalc f = Calc.Nueva();
+			Assert.True(Calc.Linea(f, "'X+1'"));
+			Assert.IsType<EntradaExpresion>(f.GetReg(0));
+			Assert.True(Calc.Linea(f, "«1 2 +»"));
+			Assert.IsType<EntradaScript>(f.GetReg(0));
+			Assert.True(Calc.Linea(f, "\"text\""));
+			Assert.Equal("text", f.GetReg(0).ToUserString());
+			Assert.True(Calc.Linea(f, "{1,2,3}"));
+			Assert.Equal("{1,2,3}", Calc.Cima(f));
+			Assert.True(Calc.Linea(f, "[1,2,3]"));
+			Assert.IsType<Vector>(f.GetReg(0));
+			Assert.True(Calc.Linea(f, "#FF_H"));
+			Assert.Equal(255, f.GetReg(0).ToDouble());
+		}
+
+		[Fact]
+		public void AParseErrorMarksItsTokenAndKeepsTheLine()
+		{
+			FormCalc f = Calc.Nueva();
+			Assert.False(Calc.Linea(f, "«1 2 FOR 3 NEXT»"));
+			Assert.True(f.errorFlag);
+			Assert.Equal("«1 2 FOR 3 NEXT»", f.textoEntrada);
+			Assert.Equal(15, f.cursorPos);
+		}
+	}
+}
