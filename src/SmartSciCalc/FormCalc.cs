@@ -293,8 +293,8 @@ namespace SmartSciCalc
       // Only 0 to 19 decimal places are accepted; other values leave the format unchanged.
       if (n >= 0 && n < 20)
       {
-        normalFormat = "{0:E" + n.ToString() + "}";
-        reducedFormat = "{0:E" + Math.Min(4,n).ToString() + "}";
+        normalFormat = "{0:F" + n.ToString() + "}";
+        reducedFormat = "{0:F" + Math.Min(4,n).ToString() + "}";
         theFormCalc.Redraw();
       }
     }
@@ -483,6 +483,7 @@ namespace SmartSciCalc
       baseNumerica = nuevaBase;
       theFormCalc.Redraw();
       theFormCalc.key.SetValue("BASE",baseNumerica);
+      theFormCalc.SetChecks();
     }
 
     public string popNombre()
@@ -1665,11 +1666,11 @@ namespace SmartSciCalc
       }
     }
 
-    private void menuItemRAD_Click(object sender, System.EventArgs e)
+    public void menuItemRAD_Click(object sender, System.EventArgs e)
     {
-      this.SetChecks();
       key.SetValue("ANGLE",0);
       modoAngulo = ModoAngulo.ModoRadianes;
+      this.SetChecks();
       indicadores.Refresh();
     }
 
@@ -1682,11 +1683,11 @@ namespace SmartSciCalc
         this.Redraw();
     }
 
-    private void menuItemDEG_Click(object sender, System.EventArgs e)
+    public void menuItemDEG_Click(object sender, System.EventArgs e)
     {
-      this.SetChecks();
       key.SetValue("ANGLE",1);
       modoAngulo = ModoAngulo.ModoSexagesimal;
+      this.SetChecks();
       indicadores.Refresh();
     }
 
@@ -1839,12 +1840,16 @@ namespace SmartSciCalc
     private void menuItemLabels_Click(object sender, System.EventArgs e)
     {
       bMostrarEtiquetas = ! bMostrarEtiquetas;
+      key.SetValue("LABL",bMostrarEtiquetas?1:0);
       SetChecks();
+      Redraw();
     }
     public void SetModoAlgebraico(bool f)
     {
       modoAlgebraico=f;
       FuncionCalculadora.SetModoAlgebraico(f);
+      // The Op group may have lost the chosen function, so the choice is made again.
+      calcEntry.GotoGrupo(numGrupo);
       this.indicadores.Refresh();
     }
     public EntradaStack stack(int idx) {return GetReg(idx);}

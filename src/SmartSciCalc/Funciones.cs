@@ -1182,6 +1182,8 @@ namespace SmartSciCalc
 		public static EntradaStack SetFractions(FormCalc form)
 		{
 			EntradaDouble.bMostrarFracciones = form.popStack().ToInteger()!=0;
+			form.key.SetValue("FRAC",EntradaDouble.bMostrarFracciones?1:0);
+			form.SetChecks();
 			form.Redraw();
 			return null;
 		}
@@ -1195,13 +1197,13 @@ namespace SmartSciCalc
 
 		public static EntradaStack SetExpressionMode(FormCalc form)
 		{
-			form.SetMathExpr(form.popStack().ToInteger()!=0);
+			form.SetMathExpr(form.popStack().ToInteger()==0);
 			return null;
 		}
 
 		public static EntradaStack GetExpressionMode(FormCalc form)
 		{
-			EntradaStack e = new EntradaInteger((StackView.bDrawStrings ? 1 : 0));
+			EntradaStack e = new EntradaInteger((StackView.bDrawStrings ? 0 : 1));
 			form.pushStack(e);
 			form.indicadores.Refresh();
 			form.Refresh();
@@ -1217,7 +1219,7 @@ namespace SmartSciCalc
 
 		public static EntradaStack SetRad(FormCalc form)
 		{
-			FormCalc.modoAngulo = FormCalc.ModoAngulo.ModoRadianes;
+			form.menuItemRAD_Click(form,null);
 			form.Refresh();
 			return null;
 		}
@@ -1238,13 +1240,13 @@ namespace SmartSciCalc
 
 		public static EntradaStack SetDeg(FormCalc form)
 		{
-			FormCalc.modoAngulo = FormCalc.ModoAngulo.ModoSexagesimal;
+			form.menuItemDEG_Click(form,null);
 			return null;
 		}
 
 		public static EntradaStack SetBase(FormCalc form)
 		{
-			FormCalc.baseNumerica = (int)form.popStack();
+			FormCalc.SetBase((int)form.popStack());
 			return null;
 		}
 

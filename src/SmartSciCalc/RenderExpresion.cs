@@ -43,8 +43,8 @@ namespace SmartSciCalc {
     /// </summary>
     static int nReducedNumbers = 0;
 
-    static public Font IncFont() { sizeFont++; return GetFont(); }
-    static public Font DecFont() { sizeFont--; return GetFont(); }
+    static public Font IncFont() { sizeFont--; return GetFont(); }
+    static public Font DecFont() { sizeFont++; return GetFont(); }
     static public Font GetFont() { return fonts[Math.Min(Math.Max(sizeFont, 0), fonts.Length - 1)]; }
     static public void SetReduced() { nReducedNumbers++; }
     static public void ReleaseReduced() { nReducedNumbers--; }
@@ -258,8 +258,19 @@ namespace SmartSciCalc {
       return GetSizeRec(valor, g, n);
     }
 
+    /// <summary>
+    /// Draws the sign in the SIZEPARENTESIS that GetSizeOperador reserves, then the operand.
+    /// </summary>
     static public bool RenderOperadorUnario(Parser.ValorStack valor, Graphics g, Rectangle rect, object n, Color fondo) {
-      return true;
+      int prefijo = 0;
+      valor.Infix(ref prefijo);
+      SizeClip mensura = SizeParentesis(valor.hijos[0], prefijo, g, n);
+      Rectangle drawIn = new Rectangle(rect.X + SIZEPARENTESIS, rect.Y, mensura.Width, mensura.Height);
+      if (HasParentesis(prefijo, valor.hijos[0])) {
+        DrawParentesis(g, n, ref drawIn);
+      }
+      DrawSimboloOperador(g, valor.token, rect.X + SIZEPARENTESIS / 2, rect.Y + mensura.GetAjuste());
+      return DrawRec(valor.hijos[0], g, drawIn, n, fondo);
     }
 
     public static void DrawSimboloOperador(Graphics g, string op, int x, int y) {

@@ -787,7 +787,8 @@ namespace SmartSciCalc
                     }
                     else if (!(functionObject is String))
                     {
-                        if (!bEntradaTerminada)
+                        // In algebraic mode the open line stays open: <Enter> evaluates it.
+                        if (!bEntradaTerminada && !modoAlgebraico)
                         {
                             TerminarEntrada();
                             Refresh();
@@ -822,7 +823,7 @@ namespace SmartSciCalc
                                 cursorPos = textoEntrada.Length;
                                 // After typing a function name the selection moves to <Enter> so
                                 // the next Enter submits the expression.
-                                SelectFunctionInGUI("Operators", "<Enter>");
+                                SelectFunctionInGUI("Op", "<Enter>");
                                 Refresh();
                             }
                             else

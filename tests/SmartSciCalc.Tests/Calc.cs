@@ -25,7 +25,12 @@ namespace SmartSciCalc.Tests
 				File.Delete(Path.Combine(FormCalc.GetPath(), "Calc.xml"));
 			}
 			GrupoFunciones.allGrupos.Clear();
+			FormCalc.baseNumerica = 10;
+			FormCalc.modoAngulo = FormCalc.ModoAngulo.ModoRadianes;
+			StackView.bDrawStrings = false;
 			FormCalc f = new FormCalc();
+			FormCalc.SetStd();
+			Vigilar();
 			creadas.Add(f);
 			return f;
 		}
@@ -58,6 +63,7 @@ namespace SmartSciCalc.Tests
 		public static void Funcion(FormCalc f, string grupo, string funcion)
 		{
 			string[] ruta = grupo.Split('/');
+			f.grupoFunciones = (GrupoFunciones)FuncionCalculadora.root[0];
 			f.calcEntry.SelectFunctionInGUI(ruta[0], ruta.Length > 1 ? ruta[1] : funcion);
 			for ( int i = 1; i < ruta.Length; i++ )
 			{
@@ -90,9 +96,14 @@ namespace SmartSciCalc.Tests
 			return f.TerminarEntrada();
 		}
 
+		public static bool Marcado(FormCalc f, string item)
+		{
+			return ((MenuItem)typeof(FormCalc).GetField(item, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Instance).GetValue(f)).Checked;
+		}
+
 		public static void Menu(FormCalc f, string manejador)
 		{
-			typeof(FormCalc).GetMethod(manejador, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(f, new object[] { f, System.EventArgs.Empty });
+			typeof(FormCalc).GetMethod(manejador, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Instance).Invoke(f, new object[] { f, System.EventArgs.Empty });
 		}
 
 		public static string Cima(FormCalc f)
@@ -101,27 +112,38 @@ namespace SmartSciCalc.Tests
 		}
 
 		/// <summary>
-		/// Runs a, closing every dialog it opens and returning their texts.
+		/// Runs a; every dialog it opens is handed to alAbrir, or closed, and its text returned.
+		/// A guard timer closes any other dialog, so no test waits on one.
 		/// </summary>
 		public static List<string> Dialogos(FormCalc f, System.Action a, System.Action<Form> alAbrir = null)
 		{
-			List<string> textos = new List<string>();
-			Timer t = new Timer();
-			t.Interval = 50;
-			t.Tick += delegate
+			textos = new List<string>();
+			manejador = alAbrir;
+			try { a(); }
+			finally { manejador = null; }
+			return textos;
+		}
+
+		static List<string> textos = new List<string>();
+		static System.Action<Form> manejador;
+		static Timer guardia;
+
+		static void Vigilar()
+		{
+			if ( guardia != null ) return;
+			guardia = new Timer();
+			guardia.Interval = 50;
+			guardia.Tick += delegate
 			{
 				foreach ( Form d in new List<Form>(EnumerarForms()) )
 				{
-					if ( d == f || !d.Visible ) continue;
+					if ( d is FormCalc || !d.Visible ) continue;
 					textos.Add(d.Text + ":" + TextoDe(d));
-					if ( alAbrir != null ) alAbrir(d);
+					if ( manejador != null ) manejador(d);
 					else d.Close();
 				}
 			};
-			t.Start();
-			try { a(); }
-			finally { t.Stop(); t.Dispose(); }
-			return textos;
+			guardia.Start();
 		}
 
 		static IEnumerable<Form> EnumerarForms()
