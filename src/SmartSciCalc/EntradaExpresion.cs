@@ -95,6 +95,9 @@ namespace SmartSciCalc
 		{
 			script = new Parser.ValorStack(v.token, Parser.TokenTipo.TokenCode, v.hijos);
 		}
+		public EntradaScript()
+		{
+		}
 		public EntradaScript(string s)
 		{
 			script = Parser.Parser.parseString(s);
@@ -102,6 +105,18 @@ namespace SmartSciCalc
 		public override string ToString()
 		{
 			return Parser.ValorStack.AsString(script).Trim();
+		}
+		/// <summary>
+		/// Saved as XML, escaped, since a program may hold a &lt; comparison.
+		/// </summary>
+		public override string ToStringRecoverable()
+		{
+			return "<EntradaScript>" + System.Security.SecurityElement.Escape(ToString()) + "</EntradaScript>";
+		}
+		public override bool BuildFromXML(System.Xml.XmlNode node)
+		{
+			script = Parser.Parser.parseString(node.InnerText);
+			return true;
 		}
 		public override EntradaStack Eval(FormCalc form)
 		{

@@ -46,8 +46,8 @@ namespace SmartSciCalc
 		}
 
 		/// <summary>
-		/// A label is written as "^label:value", while FromString splits on '#', so a labelled
-		/// value only restores if the text uses the '#' separator that FromString expects.
+		/// A label is written as "^label#value", escaped for the XML it is saved in, and
+		/// FromString splits it at the first '#'.
 		/// </summary>
 		public virtual string ToStringRecoverableLabel()
 		{
@@ -57,7 +57,7 @@ namespace SmartSciCalc
 			if ( val == null )
 				return null;
 			if ( label != null )
-				return "^" + label + ":" + val;
+				return "^" + System.Security.SecurityElement.Escape(label) + "#" + val;
 			return val;
 		}
 		public virtual double ToDouble( )
@@ -398,9 +398,9 @@ namespace SmartSciCalc
 			if (valor[0] == '^' )
 			{
 				// "^label#value" splits into the label at index 0 and the value text at index 1.
-				string[] val = valor.Substring(1, valor.Length-1).Split(new char[] { '#' });
+				string[] val = valor.Substring(1, valor.Length-1).Split(new char[] { '#' }, 2);
 				EntradaStack val2 = FromString(val[1]);
-				val2.label = val[0];
+				val2.label = System.Net.WebUtility.HtmlDecode(val[0]);
 				return val2;
 			}
 			if ( valor[0] == '#' )

@@ -368,6 +368,11 @@ namespace SmartSciCalc
 			// start.
 			return "<EntradaLapso>" + startLapso.Ticks.ToString() + "</EntradaLapso>";
 		}
+		public override bool BuildFromXML(XmlNode node)
+		{
+			startLapso = new DateTime(long.Parse(node.InnerText));
+			return true;
+		}
 	}
 
 	/// <summary>
@@ -412,6 +417,11 @@ namespace SmartSciCalc
 		public override string ToStringRecoverable()
 		{
 			return "<EntradaDateTime>" + dateTime.Ticks.ToString() + "</EntradaDateTime>";
+		}
+		public override bool BuildFromXML(XmlNode node)
+		{
+			dateTime = new DateTime(long.Parse(node.InnerText));
+			return true;
 		}
 
 		public override void Expand (FormCalc form)

@@ -252,9 +252,14 @@ namespace SmartSciCalc
       {
         this.AddMemoria(s,null);
       }
-      // The library group is replaced with a fresh one built from the built-in list.
+      // The library group is replaced with a fresh one built from the built-in list, in the
+      // root menu too.
+      int idx = FuncionCalculadora.root.lista.IndexOf(GrupoFunciones.GetLibs());
       GrupoFunciones.allGrupos.Remove("Libs");
-      new GrupoFunciones("Libs", FuncionCalculadora.funcionesLib).AddBack();
+      GrupoFunciones libs = new GrupoFunciones("Libs", FuncionCalculadora.funcionesLib);
+      libs.AddBack();
+      libs.parent = FuncionCalculadora.root;
+      FuncionCalculadora.root[idx] = libs;
     }
 
     public void AssertDepth(int d)
@@ -624,7 +629,9 @@ namespace SmartSciCalc
               try
               {
                 string nombre = mname.Attributes["Name"].Value;
-                FuncionCalculadora.AddFuncionAlmacen(this,nombre);
+                // The memories above already put their names in the menus.
+                if (!memorias.Contains(nombre.ToUpper()))
+                  FuncionCalculadora.AddFuncionAlmacen(this,nombre);
               } catch(Exception) {}
             }
           }
@@ -1894,7 +1901,8 @@ namespace SmartSciCalc
 
     public bool DelMemoria(string nombre)
     {
-      // The lookup uses the name exactly as given, whereas the store methods use upper-cased keys.
+      // Names are kept upper-cased, as the store methods write them.
+      nombre = nombre.ToUpper();
       if (memorias.Contains(nombre))
       {
         FuncionCalculadora.DelFuncionAlmacen(this,nombre);

@@ -97,11 +97,12 @@ namespace SmartSciCalc
 
         public void RemoveFunction(string s)
         {
-            // Only the first case-insensitive match is removed; the loop breaks at once because
-            // changing the ArrayList during enumeration would make the enumerator throw.
-            foreach (string item in this)
+            // Only the first case-insensitive match is removed, a name or a library; the loop
+            // breaks at once because changing the ArrayList during enumeration would make the
+            // enumerator throw.
+            foreach (object item in this)
             {
-                if (item.ToUpper() == s.ToUpper())
+                if (item.ToString().ToUpper() == s.ToUpper())
                 {
                     lista.Remove(item);
                     break;

@@ -65,6 +65,8 @@ namespace SmartSciCalc.Tests
 			string[] ruta = grupo.Split('/');
 			f.grupoFunciones = (GrupoFunciones)FuncionCalculadora.root[0];
 			f.calcEntry.SelectFunctionInGUI(ruta[0], ruta.Length > 1 ? ruta[1] : funcion);
+			if ( f.calcEntry.FunctionGroup.Text != ruta[0] ) throw new System.ArgumentException(ruta[0] + " not in the root");
+			if ( ruta.Length == 1 ) Elegir(f, funcion);
 			for ( int i = 1; i < ruta.Length; i++ )
 			{
 				Tecla(f, Keys.Enter);
