@@ -222,32 +222,28 @@ namespace Parser
 		}
 
 		/// <summary>
-		/// The right operand recurses into Termino, so * and / group to the right: a/b*c builds
-		/// a/(b*c).
+		/// * and / group to the left: a/b*c builds (a/b)*c.
 		/// </summary>
 		public ValorStack Termino()
 		{
 			ValorStack p = FactorExp();
 
 			Token t = LookAhead();
-			if (t.IsTerminal())
-				return p;
-
-			if (t.IsOperador("*") || t.IsOperador("/"))
+			while (t.IsOperador("*") || t.IsOperador("/"))
 			{
 				GetNextToken();
-				ValorStack p2 = Termino();
-				if (p2 != null)
-					return new ValorStack(t, new ValorStack[] {p, p2});
-				SyntaxError("Expected factor");
+				ValorStack p2 = FactorExp();
+				if (p2 == null)
+					SyntaxError("Expected factor");
+				p = new ValorStack(t, new ValorStack[] {p, p2});
+				t = LookAhead();
 			}
 			return p;
 		}
 
 
 		/// <summary>
-		/// + and - also group to the right: a-b+c builds a-(b+c). Evaluation has to take this into
-		/// account.
+		/// + and - also group to the left: a-b+c builds (a-b)+c.
 		/// </summary>
 		public ValorStack Expresion()
 		{
@@ -256,16 +252,14 @@ namespace Parser
 				return null;
 			Token t = LookAhead();
 
-			if (t.IsTerminal())
-				return p;
-
-			if (t.IsOperador("+") || t.IsOperador("-"))
+			while (t.IsOperador("+") || t.IsOperador("-"))
 			{
 				GetNextToken();
-				ValorStack p2 = Expresion();
-				if (p2 != null)
-					return new ValorStack(t, new ValorStack[] {p, p2});
-				SyntaxError("Expected Term");
+				ValorStack p2 = Termino();
+				if (p2 == null)
+					SyntaxError("Expected Term");
+				p = new ValorStack(t, new ValorStack[] {p, p2});
+				t = LookAhead();
 			}
 			return p;
 		}

@@ -66,8 +66,9 @@ namespace SmartSciCalc
 		}
 		public override EntradaStack Simplify(FormCalc form, string s)
 		{
+			// A derivative is worked out by the DERV rules, and its result then simplified by s.
 			bool aplicada = false;
-			valor = Rules.Simplify(form, valor, s, ref aplicada);
+			valor = Rules.Simplify(form, Rules.Simplify(form, valor, s, ref aplicada), s, ref aplicada);
 			return this;
 		}
 		public override EntradaStack Replace(EntradaStack que, EntradaStack por)

@@ -30,9 +30,8 @@ namespace SmartSciCalc
 			if (match.token == "$Derv")
 			{
 				postCondiciones.Add(new PostCondicion("derv", match, valorComprobar));
-				// $Derv always makes MatchRec return false right after recording its
-				// post-condition.
-				return false;
+				// $Derv matches any subtree; its post-condition is checked once all is bound.
+				return true;
 			}
 
 			if (match.hijos!=null)

@@ -23,7 +23,7 @@ namespace SmartSciCalc {
  
             // A token "##a_b" is replaced by the match bound under the part after the underscore,
             // b.
-            if (valor.token.Substring(0,2)=="##") {
+            if (valor.token.StartsWith("##")) {
                 string[] parts=valor.token.Substring (2).Split ("_".ToCharArray ());
                 return (Parser.ValorStack)matches[parts[1]];
             }
@@ -200,7 +200,8 @@ namespace SmartSciCalc {
                                 parser.validarIdentificadores = false;
                                 p2.valor=parser.parse (p2.expresion);
                                 r2.pattern=p2;
-                                r2.action=new Action (rule.Attributes["from"].Value);
+                                // The integral of the derivative is the function derived.
+                                r2.action=new Action (Parser.ValorStack.AsString (r.pattern.valor.hijos[0]));
                                 // Derived integration rules are always stored in BASIC, whichever
                                 // rule set the derivative came from; if BASIC has not been read
                                 // yet, the lookup returns null and the Add call throws into the
