@@ -443,7 +443,7 @@ namespace Parser
 					if (t.token == "'")
 					{
 						GetNextToken();
-						ValorStack p2 = Termino();
+						ValorStack p2 = Expresion();
 						if (GetNextToken().token != "'")
 							SyntaxError("Expected '");
 
@@ -562,12 +562,14 @@ namespace Parser
 						p.token = t2.token;
 						p.tipoReservada = TipoReservada.ReservadaTry;
 						p.tipo = TokenTipo.TokenReserved;
-						p.hijos = new ValorStack[] {p1, p2};
+						// {body, handler}, as TryEval and the renderers read them.
+						p.hijos = new ValorStack[] {p2, p1};
 					}
 					else if (!inDoWhile && (t.tipoReservada == TipoReservada.ReservadaWhile ||
 							t.tipoReservada == TipoReservada.ReservadaUntil))
 					{
-						int tipo = 4;
+						// The keyword's number, 4 for while and 12 for until, picks the test in Eval.
+						int tipo = (int)t.tipoReservada;
 						inWhileUntil = true;
 						GetNextToken();
 						ValorStack p1 = ListaOrdenes();

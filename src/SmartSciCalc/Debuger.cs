@@ -109,8 +109,8 @@ namespace SmartSciCalc
 
     public bool Error(CalcException exp)
     {
-      // When nTries is nonzero this returns true without opening the debugger.
-      return FormCalc.theFormCalc.nTries != 0 || BreakProgram();
+      // Inside a Try the error is not absorbed, so it reaches the Catch.
+      return FormCalc.theFormCalc.nTries == 0 && BreakProgram();
     }
 
     public RenderContext RenderContext
@@ -212,7 +212,6 @@ namespace SmartSciCalc
       {
         currentStackFrame = ((StackFrame)stack[stack.Count-1]);
         currentCodeBlock= currentStackFrame;
-        currentStackFrame.code = lastToken;
         sourceView.OnBreakProgram(lastToken);
         FormCalc.theFormCalc.TerminateWait();
         noError++;
@@ -231,11 +230,11 @@ namespace SmartSciCalc
       // removed.
       for(int k = stack.Count - 1; k >= 0 ; k--)
       {
-        if(stack[k] == v)
+        if(((StackFrame)stack[k]).code == v)
           break;
         stack.RemoveAt(k);
       }
-      theCodeBlock = v;
+      currentCodeBlock = v;
     }
     public void push(Parser.ValorStack v,VarFrame frame)
     {

@@ -58,7 +58,8 @@ namespace SmartSciCalc
 		{
 			InitializeComponent();
 			listViewFiles.Font = new Font("Nina",8,FontStyle.Regular);
-			DirectoryInfo root = new DirectoryInfo(@"\");
+			// The phone's storage root; under Mono, the program's folder.
+			DirectoryInfo root = new DirectoryInfo(FormCalc.GetPath());
 			FillDirectory(root);
 		}
 		protected override void Dispose( bool disposing )

@@ -1098,10 +1098,10 @@ namespace SmartSciCalc
     }
 
 
-    // Save info about exec environment in Try
+    // Save info about exec environment in Try: the locals and the innermost code block running
     public ExecState SaveExecState()
     {
-      return new ExecState(VarFrame.currentFrame,debuger.currentCodeBlock);
+      return new ExecState(VarFrame.currentFrame,debuger.stack.Count > 0 ? ((StackFrame)debuger.stack[debuger.stack.Count-1]).code : null);
     }
 
     public void RecoverExecState(ExecState s)
@@ -1119,12 +1119,11 @@ namespace SmartSciCalc
       {
         nTries ++;
         Eval(v.hijos[0]);
-        // nTries is only decremented on success. On an exception it stays raised until
-        // RecoverState clears it to zero.
         nTries --;
       }
       catch (Exception err)
       {
+        nTries --;
         RecoverExecState(anterior);
         // The caught exception is stored under the TRY's variable name so that the handler block
         // can inspect it.
@@ -1239,9 +1238,10 @@ namespace SmartSciCalc
                     Eval(valor.hijos[0]);
                     if (valor.hijos[1] != null)
                     {
-                      // The step expression is evaluated again on every iteration and left on the
-                      // stack; only its value is read from it.
-                      double paso = this.Eval(valor.hijos[1]).ToDouble();
+                      // The step expression is evaluated again on every iteration and its value
+                      // taken from the stack.
+                      this.Eval(valor.hijos[1]);
+                      double paso = popStack().ToDouble();
                       it += paso;
                     }
                     else

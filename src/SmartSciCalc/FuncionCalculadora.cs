@@ -376,11 +376,13 @@ namespace SmartSciCalc {
             Add(new FuncionCalculadora("Load", 0, true, true, "Load a source file", new EvalDelegate(Funciones.Load)));
             Add(new FuncionCalculadora("Path", 1, true, true, "Get the working path", new EvalDelegate(Funciones.Path)));
             Add(new FuncionCalculadora("->int", 1, true, true, "Convert a number to integer", new EvalDelegate(Funciones.ToInt)));
+            Add(new FuncionCalculadora("Return", 1, true, true, "Return from a program with <regX>", new EvalDelegate(Funciones.Return)));
             // Every flow token shares one evaluator and is told apart by its own text, which is
-            // passed as the parameter. These are registered after the explicit entries, so a flow
-            // token that matched an earlier name case-insensitively would throw in Add.
+            // passed as the parameter. These are registered after the explicit entries, and a flow
+            // token that names one of them, as Return does, keeps that one.
             foreach (string s in funcionesFlow) {
-                Add(new FuncionCalculadora(s, -1, false, false, "Flow function", new EvalDelegate(Funciones.Type), s));
+                if (GetFun(s) == null)
+                    Add(new FuncionCalculadora(s, -1, false, false, "Flow function", new EvalDelegate(Funciones.Type), s));
             }
 
             // The menus are built only after every operation is registered. Each string array

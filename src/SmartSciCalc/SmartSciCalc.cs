@@ -905,18 +905,20 @@ namespace SmartSciCalc
                     }
 
                     // Each key press re-parses the whole line so errors are marked while typing;
-                    // Debuger.noError is raised around the parse, and on a parse error the
-                    // decrement is skipped.
+                    // Debuger.noError is raised around the parse, so the debugger stays shut.
                     try
                     {
                         Debuger.noError++;
                         Parser.Parser p = new Parser.Parser();
                         p.parse(textoEntrada);
-                        Debuger.noError--;
                     }
                     catch (CalcException e)
                     {
                         MarcarErrorEnEdicion(e);
+                    }
+                    finally
+                    {
+                        Debuger.noError--;
                     }
 
                     break;

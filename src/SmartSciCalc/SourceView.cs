@@ -102,12 +102,12 @@ namespace SmartSciCalc
 			switch(e.KeyData)
 			{
 				case Keys.Left:
-					// Left stops at token 0; Right stops at MaxTokens, which it can reach.
+					// Left stops at token 0; Right stops at the last token.
 					selToken = Math.Max(--selToken,0);
 					Refresh();
 					break;
 				case Keys.Right:
-					selToken = Math.Min(++selToken,MaxTokens);
+					selToken = Math.Min(++selToken,MaxTokens-1);
 					Refresh();
 					break;
 				// Down puts a breakpoint hook on the selected token and Up removes it. Both do
