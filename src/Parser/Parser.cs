@@ -132,11 +132,13 @@ namespace Parser
 				return null;
 
 			// Unary minus reuses its token as an operator node with a single child, so "-x"
-			// becomes a one-child "-" node.
+			// becomes a one-child "-" node; "-2" becomes the number -2.
 			if (t.IsOperador("-"))
 			{
 				GetNextToken();
 				ValorStack p = Factor();
+				if (p != null && p.tipo == TokenTipo.TokenNumero)
+					return new ValorStack(-p.valor);
 				t.tipo = TokenTipo.TokenOperador;
 				t.token = "-";
 					
@@ -379,7 +381,7 @@ namespace Parser
 			if (!GetNextToken().IsOperador("]"))
 				SyntaxError("Expected ]");
 
-			SmartSciCalc.Vector v = new SmartSciCalc.Vector();
+			SmartSciCalc.Vector v = new SmartSciCalc.Vector(l1.Count);
 			for (int i=0; i < l1.Count; i ++)
 				v.Set(i,((ValorStack)l1[i]).GetEntradaStack());
 

@@ -14,14 +14,10 @@ namespace SmartSciCalc
 	{
 		public Hashtable map ;
 
-		/// <summary>
-		/// The getter looks up by AsKey but the setter stores under ToString; these agree only for
-		/// types whose AsKey matches ToString.
-		/// </summary>
 		public EntradaStack this[EntradaStack key]
 		{
 			get { return (EntradaStack)map[key.AsKey()]; }
-			set { map[key.ToString()] = value; }
+			set { map[key.AsKey()] = value; }
 		}
 
 		public EntradaMap ()

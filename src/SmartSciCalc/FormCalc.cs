@@ -1832,6 +1832,7 @@ namespace SmartSciCalc
     private void menuItemMatrixEditor_Click(object sender, System.EventArgs e)
     {
       Funciones.MatrixEditor(this);
+      this.Redraw();
     }
 
     private void menuItemAlg_Click(object sender, System.EventArgs e)

@@ -1086,7 +1086,7 @@ namespace SmartSciCalc
 		public static EntradaStack Arg(FormCalc form)
 		{
 			EntradaStack e = form.popStack();
-			return form.pushStack(e.Arg()).SetLabel("Arg("+e+")");
+			return form.pushStack(ConvertAngulo(e.Arg().ToDouble())).SetLabel("Arg("+e+")");
 		}
 
 		/// <summary>

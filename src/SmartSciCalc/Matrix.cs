@@ -463,6 +463,26 @@ namespace SmartSciCalc
 			return output;
 		}
 
+		public static Matrix operator +(Matrix m1,Matrix m2)
+		{
+			if( m1.dim1 != m2.dim1 || m1.dim2 != m2.dim2 )
+			{
+				FormCalc.Error(ErrorCalc.ErrorCalcInvalidDim);
+			}
+
+			Matrix output = new Matrix(m1.dim1,m1.dim2);
+
+			for( int y = 0; y < m1.dim1; y++ )
+			{
+				for( int x = 0; x < m1.dim2; x++ )
+				{
+					output.Set(y,x,m1.Get(y,x)+m2.Get(y,x));
+				}
+			}
+
+			return output;
+		}
+
 		// Multiplica una matrix por un factor
 		public static Matrix operator * (Matrix m,double factor)
 		{
@@ -781,8 +801,9 @@ namespace SmartSciCalc
 			{
 				for( i = 0; i < dim2; i++ )
 				{
-					double f1 = Get(a,i).ToDouble();
-					double f2 = Get(b,i).ToDouble();
+					// Larger magnitudes first, so the pivots are the largest in their column.
+					double f1 = Math.Abs(Get(a,i).ToDouble());
+					double f2 = Math.Abs(Get(b,i).ToDouble());
 
 					if( f1 > f2 )
 					{
@@ -807,16 +828,20 @@ namespace SmartSciCalc
 			switch( op )
 			{
 				case "+":
-					return this + param;
+					return this + (Matrix) param;
 				case "*":
 					if( param is Matrix )
 					{
 						return this * (Matrix) param;
 					}
+					if( param is Vector )
+					{
+						return this * (Vector) param;
+					}
 					return this * (double) param;
 
 				case "-":
-					return this - param;
+					return this - (Matrix) param;
 			}
 
 			return null;
@@ -872,9 +897,10 @@ namespace SmartSciCalc
 					SizeClip size = elem.GetSize(g,(object)(-1));
 					
 					// An empty cell size is returned at once as the size of the whole matrix, so
-					// nothing is drawn. The early return also skips ReleaseReduced.
+					// nothing is drawn.
 					if( size.Width == 0 && size.Height == 0 )
 					{
+						RenderExpresion.ReleaseReduced();
 						return size;
 					}
 					

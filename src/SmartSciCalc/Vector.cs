@@ -246,10 +246,15 @@ namespace SmartSciCalc
 
 		/// <summary>
 		/// For "*", a Vector operand gives the dot product kept as an EntradaStack; any other
-		/// operand scales a clone element by element. Other operators return null.
+		/// operand scales a clone element by element. "+" and "-" take a Vector; other operators
+		/// return null.
 		/// </summary>
 		public override EntradaStack Op(string op, EntradaStack param) {
 			switch(op) {
+				case "+":
+					return this + (Vector)param;
+				case "-":
+					return this - (Vector)param;
 				case "/":
 					return this / (Matrix)param;
 				case "*" :
