@@ -99,9 +99,9 @@ namespace SmartSciCalc {
 					aux = new EntradaUnidad((double)valor,c);
 				}
 			}
-			// The description and unit are joined with no separator, e.g. desc "x" and units "m"
-			// give the label "name:xm".
-			form.pushStack(aux).SetLabel(name + ":" + desc + unidad);
+			// The description and unit are joined with a space, e.g. desc "x" and units "m" give
+			// the label "name:x m".
+			form.pushStack(aux).SetLabel((name + ":" + desc + " " + unidad).Trim());
 			form.Refresh();
 			return true;
 		}
@@ -471,7 +471,7 @@ namespace SmartSciCalc {
 				new Conversion("kilogram-force meters/hour", "kgf*m/h", 0.002724),
 				new Conversion("kilogram-force meters/minute", "kgf*m/min", 0.163444),
 				new Conversion("kilowatts", "kW", 1000),
-				new Conversion("megawatts", "MN", 1000000)
+				new Conversion("megawatts", "MW", 1000000)
 				});
 			#endregion
 

@@ -1637,8 +1637,9 @@ namespace SmartSciCalc
 			}
 			double grados = Math.Floor(ag);
 			double remains = Math.Round((ag-grados)*10000.0)/10000.0;
-			double minutos = Math.Floor(remains*100.0);
-			double segundos = ((remains-minutos/100.0))*10000.0;
+			// Rounded first, since 0.29*100 comes out as 28.999...
+			double minutos = Math.Floor(Math.Round(remains*100.0,2));
+			double segundos = (remains*100.0-minutos)*100.0;
 			double ret = Math.Abs(grados)+minutos/60.0+segundos/3600.0;
 			if (neg) ret = -ret;
 			return form.pushStack(new EntradaDouble(ret));
@@ -1667,8 +1668,8 @@ namespace SmartSciCalc
 		}
 
 		/// <summary>
-		/// Converts decimal degrees into degrees.MMSS notation. For 10.5: minutes =
-		/// Floor(50)·60/100 = 30, and the result is 10.30.
+		/// Converts decimal degrees into degrees.MMSS notation. For 10.5: minutes = 0.5·60 = 30,
+		/// seconds 0, and the result is 10.30.
 		/// </summary>
 		public static EntradaStack ToGrad(FormCalc form)
 		{
@@ -1680,8 +1681,9 @@ namespace SmartSciCalc
 				neg = true;
 			}
 			double grados = Math.Floor(epos);
-			double minutos = Math.Floor((epos-grados)*100.0)*60.0/100.0;
-			double segundos = (epos*100.0-grados*100.0-minutos);
+			double minutosTotales = (epos-grados)*60.0;
+			double minutos = Math.Floor(minutosTotales);
+			double segundos = (minutosTotales-minutos)*60.0;
 			double ret = grados+minutos/100.0+segundos/10000.0;
 			if (neg) ret = -ret;
 			return form.pushStack(new EntradaDouble(ret));
