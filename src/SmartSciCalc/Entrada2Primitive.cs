@@ -41,7 +41,8 @@ namespace SmartSciCalc
 
 		public override string ToString() {
 
-			return "Line";
+			// EntradaLine, EntradaBox and EntradaCircle show as Line, Box and Circle.
+			return GetType().Name.Substring(7);
 
 			}
 
@@ -49,10 +50,10 @@ namespace SmartSciCalc
 
 		public override bool BuildFromXML(XmlNode node) {
 
-			// Child 0 is skipped; the start and end points are read from children 1 and 2.
-			inicio=(Complex)EntradaStack.FromString(node.ChildNodes.Item(1).OuterXml);
+			// The start and end points are children 0 and 1, as ToStringRecoverable writes them.
+			inicio=(Complex)EntradaStack.FromString(node.ChildNodes.Item(0).OuterXml);
 
-			fin=(Complex)EntradaStack.FromString(node.ChildNodes.Item(2).OuterXml);
+			fin=(Complex)EntradaStack.FromString(node.ChildNodes.Item(1).OuterXml);
 
 			color=Color.FromArgb(int.Parse(node.Attributes["penR"].Value),int.Parse(node.Attributes["penG"].Value),int.Parse(node.Attributes["penB"].Value));
 

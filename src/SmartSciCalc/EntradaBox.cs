@@ -14,6 +14,9 @@ namespace SmartSciCalc
 {
 	public class EntradaBox : Entrada2Primitive{
 
+		public EntradaBox():base(null,null) {
+			}
+
 		public EntradaBox(Complex p1,Complex p2):base(p1,p2) {
 
 			}

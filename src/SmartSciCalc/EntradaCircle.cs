@@ -14,6 +14,9 @@ namespace SmartSciCalc
 {
 	public class EntradaCircle : Entrada2Primitive {
 
+		public EntradaCircle():base(null,null) {
+		}
+
 		public EntradaCircle(Complex centro,Complex punto):base(centro,punto) {
 
 		}
@@ -25,14 +28,13 @@ namespace SmartSciCalc
 			// The circle is centred on the second point, not on inicio.
 			Point centro=picture.WorldToView(fin);
 
-			// The offset is mapped as if it were an absolute point, so the pixel radius also
-			// includes the origin shift of WorldToView.
-			Point temp=picture.WorldToView(new Complex(fin.x-inicio.x,fin.y-inicio.y));
+			// The radius is the pixel distance from the centre to the other point.
+			Point borde=picture.WorldToView(inicio);
+			Point temp=new Point(borde.X-centro.X,borde.Y-centro.Y);
 
 			double aux=temp.X*temp.X+temp.Y*temp.Y;
 
-			// The integer square root is halved before being used as the radius.
-			int radio=(int)Math.Sqrt(aux)/2;
+			int radio=(int)Math.Sqrt(aux);
 
 			gr.DrawEllipse(new Pen(color),centro.X-radio,centro.Y-radio,2*radio,2*radio);
 

@@ -11,6 +11,9 @@ namespace SmartSciCalc
 {
 	public class EntradaLine : Entrada2Primitive {
 
+		public EntradaLine():base(null,null) {
+			}
+
 		public EntradaLine(Complex p1,Complex p2):base(p1,p2) {
 
 			}

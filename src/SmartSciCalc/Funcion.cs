@@ -32,7 +32,7 @@ namespace SmartSciCalc
 
 		public const double ROOTEPSILON=.0000000001;
 
-		public const double EPSILON=0.000000000001;
+		public const double EPSILON=0.000001;
 
 
 
@@ -713,8 +713,8 @@ namespace SmartSciCalc
 
 			double der=Eval(form,valor+EPSILON/2);
 
-			// Central difference over a width of 1e-12; at that width rounding error in the two
-			// evaluations can dominate the result.
+			// Central difference over a width of 1e-6, wide enough that rounding error in the two
+			// evaluations stays small.
 			return (der-izq)/EPSILON;
 
 		}

@@ -139,13 +139,13 @@ namespace SmartSciCalc
 					x=f.Root2(form,lockFunction,puntoWorldCursor.x);
 				
 				double y=f.Eval(form,x);
-				SetStatusText("Root: X="+FormCalc.ReducedNumber(x)+" Y="+FormCalc.ReducedNumber(y));
 				Complex c=new Complex(x,y);
 				c.SetLabel("Root");
 				// The cursor is moved to the root before RefreshCursor, because RefreshCursor
-				// reads its world point back from the cursor pixel.
+				// reads its world point back from the cursor pixel; the root text goes after it.
 				pictureBoxGraph.SetCursor(picture.WorldToView(c));
 				RefreshCursor(); // This also sets the cursor
+				SetStatusText("Root: X="+FormCalc.ReducedNumber(x)+" Y="+FormCalc.ReducedNumber(y));
 				form.pushStack(c);
 			}
 		}
@@ -431,7 +431,7 @@ namespace SmartSciCalc
 					break;
 				case Keys.Right:
 					x=this.pictureBoxGraph.GetXCursor()+velocidadCursor;
-					if(x>this.pictureBoxGraph.Size.Width) {
+					if(x>=this.pictureBoxGraph.Size.Width) {
 						this.CenterView(x,y);
 					} else {
 						this.pictureBoxGraph.SetXCursor(x);
@@ -449,7 +449,7 @@ namespace SmartSciCalc
 					break;
 				case Keys.Down:
 					y=this.pictureBoxGraph.GetYCursor()+velocidadCursor;
-					if(y>this.pictureBoxGraph.Size.Height) {
+					if(y>=this.pictureBoxGraph.Size.Height) {
 						this.CenterView(x,y);
 					} else {
 						this.pictureBoxGraph.SetYCursor(y);

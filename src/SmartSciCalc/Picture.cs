@@ -176,7 +176,9 @@ namespace SmartSciCalc
 					// collection.
 					objetos.entradas.RemoveAt(idx);
 
-					break;
+					form.pushStack(this);
+
+					return true;
 
 				}
 
