@@ -63,6 +63,7 @@ namespace SmartSciCalc
         }
         public void Set(EntradaStack s) {
             this.bBorrar = true; this.Text = s.ToUserString();
+            this.cursorPos = this.Text.Length;
             this.Refresh();
         }
         public EntradaStack GetLabel() {
@@ -88,7 +89,7 @@ namespace SmartSciCalc
                 g.DrawRectangle(blackPen, ClientRectangle.Left, ClientRectangle.Top,
                     ClientRectangle.Width - 1, ClientRectangle.Height - 1);
             // Characters are drawn from last to first, moving left. When x would fall below 2 the
-            // line wraps to the row above at the right edge.
+            // character goes to the row above, ending at the right edge.
             for (int i = Text.Length - 1; i >= 0; i--) {
                 String c = this.Text.Substring(i, 1);
                 Size tam = g.MeasureString(c, font).ToSize();
@@ -101,7 +102,7 @@ namespace SmartSciCalc
                         y + SIZECHARY);
                 x -= tam.Width;
                 if (x < 2) {
-                    x = Width - 2;
+                    x = Width - 2 - tam.Width;
                     y -= SIZECHARY;
                 }
                 g.DrawString(c, font, brushTexto, x, y);

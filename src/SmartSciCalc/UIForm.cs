@@ -116,10 +116,9 @@ namespace SmartSciCalc
         case "BACKGROUND":
         {
             form.popStack();
-            // BACKGROUND pops the colour before the name, but COLOR pops the name first, so the
-            // two take their arguments in opposite orders.
-            color=(int)form.popStack();
+            // The name comes off first, as in COLOR.
             s=form.popNombre();
+            color=(int)form.popStack();
             // An unknown name gives a null lookup, and the call that follows then throws.
             calcControl=((ICalcControl)controlesPorNombre[s]);
             calcControl.SetBackground(color);
@@ -229,7 +228,7 @@ namespace SmartSciCalc
         }
         case "SETFOCUS":
         {
-            // Unlike the other cases, this one pops no method entry before its argument.
+            form.popStack();
             s=form.popStack().ToUserString();
             control=(Control)controlesPorNombre[s];
             if(control!=null)
@@ -256,8 +255,6 @@ namespace SmartSciCalc
             f=(Form)(UIForm)form.popStack();
             modo=form.popStack().ToInteger();
             f.DialogResult=(DialogResult)modo;
-            // After this, further calls on this UIForm that use the form field will fail.
-            formulario=null;
             return true;
         }
         }
