@@ -224,11 +224,11 @@ namespace SmartSciCalc
 		}
 
 		/// <summary>
-		/// Each call creates a new MyTimer without disposing the previous one, so enabling twice
-		/// leaves the earlier timer running as well.
+		/// A running timer is stopped first, so only one runs the code.
 		/// </summary>
 		protected void StartTimer (double ts, EntradaStack c )
 		{
+		    EndTimer();
 		    timer = new MyTimer(this);
 			// Interval is in milliseconds and truncated to int.
 			timer.Interval = (int)ts;
@@ -274,6 +274,7 @@ namespace SmartSciCalc
 					form.popStack(); // Pop "INTERVAL";
 					double interv = form.popStack().ToDouble();
 					timer.Interval = (int)interv;
+					timeSpan = interv;
 					return true;
 				}
 				case "CODE":
@@ -286,8 +287,7 @@ namespace SmartSciCalc
 				{
 					form.popStack();
 					bool v = form.popStack().ToDouble() != 0;
-					// Re-enabling restarts with the timeSpan given at construction; a value set
-					// through Interval is not kept.
+					// Re-enabling restarts with the last interval given.
 					if ( v )
 						StartTimer(timeSpan,code);
 					else

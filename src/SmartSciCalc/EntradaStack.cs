@@ -192,9 +192,17 @@ namespace SmartSciCalc
 		{
 			return false;
 		}
+		/// <summary>
+		/// Edits the entry as text and pushes the entry read from it, or the entry itself when the
+		/// edit is cancelled.
+		/// </summary>
 		public virtual bool Edit(FormCalc form)
 		{
-			return false;
+			Edit edit = new Edit(this.ToString(),true);
+			bool r = edit.ShowDialog() == System.Windows.Forms.DialogResult.OK;
+			form.pushStack(r ? FromString(edit.texto) : this);
+			edit.Dispose();
+			return r;
 		}
 		public virtual bool IsZero ( )
 		{

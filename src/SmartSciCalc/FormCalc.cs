@@ -1654,6 +1654,7 @@ namespace SmartSciCalc
       if (catalogo.ShowDialog() == DialogResult.OK)
       {
         this.calcEntry.LabelFunction.Text = catalogo.nombreFuncionSeleccionada;
+        this.functionObject = catalogo.nombreFuncionSeleccionada;
       }
     }
 

@@ -378,7 +378,8 @@ namespace SmartSciCalc
 		{
 			if (form.GetReg(0)!=null)
 			{
-				form.GetReg(0).View(form);
+				// View pushes the entry back once shown.
+				form.popStack().View(form);
 			}
 			else
 			{
