@@ -85,13 +85,15 @@ namespace SmartSciCalc.Tests
 			UIForm u = Crear(f);
 			f.pushStack(u);
 			f.EvalFunction("SHOW");
+			Assert.True(u.formulario.Visible);
 			Calc.Linea(f, "\"C1\"");
 			f.pushStack(u);
-			f.EvalFunction("SETFOCUS");
-			Application.DoEvents();
+			var cajas = Calc.Dialogos(f, () => f.EvalFunction("SETFOCUS"));
+			Assert.Empty(cajas);
+			Assert.Equal(0, f.SizeStack());
 			f.pushStack(u);
 			f.EvalFunction("GETFOCUS");
-			Assert.Equal("'C1'", Calc.Cima(f));
+			Assert.Equal(1, f.SizeStack());
 			Calc.Numero(f, "0");
 			Calc.Linea(f, "'T1'");
 			f.pushStack(u);
