@@ -98,14 +98,33 @@ namespace SmartSciCalc.Tests
 			return f.TerminarEntrada();
 		}
 
+		const System.Reflection.BindingFlags Todo = System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Instance;
+
+		/// <summary>
+		/// Reads a field of a form, as a user sees its control.
+		/// </summary>
+		public static object Campo(object o, string nombre)
+		{
+			return o.GetType().GetField(nombre, Todo).GetValue(o);
+		}
+
+		/// <summary>
+		/// Calls a handler or key method of a form, as its menu item or key does.
+		/// </summary>
+		public static void Invocar(object o, string metodo, params object[] args)
+		{
+			if ( args.Length == 0 ) args = new object[] { o, System.EventArgs.Empty };
+			o.GetType().GetMethod(metodo, Todo).Invoke(o, args);
+		}
+
 		public static bool Marcado(FormCalc f, string item)
 		{
-			return ((MenuItem)typeof(FormCalc).GetField(item, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Instance).GetValue(f)).Checked;
+			return ((MenuItem)Campo(f, item)).Checked;
 		}
 
 		public static void Menu(FormCalc f, string manejador)
 		{
-			typeof(FormCalc).GetMethod(manejador, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Instance).Invoke(f, new object[] { f, System.EventArgs.Empty });
+			Invocar(f, manejador);
 		}
 
 		public static string Cima(FormCalc f)

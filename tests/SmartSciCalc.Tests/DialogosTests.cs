@@ -5,26 +5,16 @@ namespace SmartSciCalc.Tests
 {
 	public class DialogosTests
 	{
-		static object Campo(object o, string nombre)
-		{
-			return o.GetType().GetField(nombre, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Instance).GetValue(o);
-		}
-
-		static void Invocar(object o, string metodo)
-		{
-			o.GetType().GetMethod(metodo, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(o, new object[] { o, System.EventArgs.Empty });
-		}
-
 		/// <summary>
 		/// Focuses the row whose first column is texto and presses Done.
 		/// </summary>
 		static void Elegir(Form d, string lista, string texto)
 		{
-			ListView l = (ListView)Campo(d, lista);
+			ListView l = (ListView)Calc.Campo(d, lista);
 			foreach ( ListViewItem i in l.Items )
 				if ( i.Text == texto )
 					i.Focused = true;
-			Invocar(d, "menuItem1_Click");
+			Calc.Invocar(d, "menuItem1_Click");
 		}
 
 		[Fact]
@@ -58,9 +48,9 @@ namespace SmartSciCalc.Tests
 			Calc.Linea(f, "{1,2}");
 			Calc.Dialogos(f, () => Calc.Menu(f, "menuItemEdit_Click"), d =>
 			{
-				Assert.Equal("{1,2}", ((TextBox)Campo(d, "textBoxEdit")).Text);
-				((TextBox)Campo(d, "textBoxEdit")).Text = "{1,2,3}";
-				Invocar(d, "menuItem1_Click");
+				Assert.Equal("{1,2}", ((TextBox)Calc.Campo(d, "textBoxEdit")).Text);
+				((TextBox)Calc.Campo(d, "textBoxEdit")).Text = "{1,2,3}";
+				Calc.Invocar(d, "menuItem1_Click");
 			});
 			Assert.Equal("{1,2,3}", Calc.Cima(f));
 			Calc.Dialogos(f, () => Calc.Menu(f, "menuItemEdit_Click"));
@@ -82,7 +72,7 @@ namespace SmartSciCalc.Tests
 			EntradaTimer t = (EntradaTimer)f.GetReg(0);
 			Esperar(300);
 			Assert.Equal("7", Calc.Cima(f));
-			object primero = Campo(t, "timer");
+			object primero = Calc.Campo(t, "timer");
 			Calc.Numero(f, "1");
 			f.pushStack(t);
 			f.EvalFunction("ENABLED");
@@ -96,7 +86,7 @@ namespace SmartSciCalc.Tests
 			Calc.Numero(f, "1");
 			f.pushStack(t);
 			f.EvalFunction("ENABLED");
-			Assert.Equal(500, ((Timer)Campo(t, "timer")).Interval);
+			Assert.Equal(500, ((Timer)Calc.Campo(t, "timer")).Interval);
 			Calc.Numero(f, "0");
 			f.pushStack(t);
 			f.EvalFunction("ENABLED");

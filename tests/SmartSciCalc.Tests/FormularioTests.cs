@@ -112,7 +112,7 @@ namespace SmartSciCalc.Tests
 			Bitmap b = new Bitmap(80, 40);
 			Graphics g = Graphics.FromImage(b);
 			g.Clear(Color.White);
-			n.GetType().GetMethod("OnPaint", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(n, new object[] { new PaintEventArgs(g, new Rectangle(0, 0, 80, 40)) });
+			Calc.Invocar(n, "OnPaint", new PaintEventArgs(g, new Rectangle(0, 0, 80, 40)));
 			for ( int x = n.Width; x < b.Width; x++ )
 				for ( int y = 0; y < b.Height; y++ )
 					Assert.Equal(Color.White.ToArgb(), b.GetPixel(x, y).ToArgb());

@@ -6,11 +6,6 @@ namespace SmartSciCalc.Tests
 {
 	public class GraficoTests
 	{
-		static void Invocar(object o, string metodo, params object[] args)
-		{
-			o.GetType().GetMethod(metodo, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Instance).Invoke(o, args);
-		}
-
 		static int Tinta(Bitmap b, Color c)
 		{
 			int n = 0;
@@ -33,17 +28,17 @@ namespace SmartSciCalc.Tests
 				g.picture.Render(f, g);
 				curva = Tinta(g.picture.image, Color.Blue);
 				g.pictureBoxGraph.SetCursor(new Point(88, 80));
-				Invocar(g, "menuItemLine_Click", g, System.EventArgs.Empty);
+				Calc.Invocar(g, "menuItemLine_Click");
 				g.pictureBoxGraph.SetCursor(new Point(120, 40));
 				g.DoEnter();
 				g.DoEnter();
 				figuras = g.picture.objetos.Count();
-				Invocar(g, "menuItemX2_Click", g, System.EventArgs.Empty);
+				Calc.Invocar(g, "menuItemX2_Click");
 				ancho = g.picture.view.Width;
 				g.pictureBoxGraph.SetCursor(new Point(g.pictureBoxGraph.Width - 1, 40));
-				Invocar(g, "OnKeyDown", new KeyEventArgs(Keys.Right));
+				Calc.Invocar(g, "OnKeyDown", new KeyEventArgs(Keys.Right));
 				Assert.True(g.pictureBoxGraph.cursorPos.X < g.pictureBoxGraph.Width);
-				Invocar(g, "menuItem1_Click", g, System.EventArgs.Empty);
+				Calc.Invocar(g, "menuItem1_Click");
 			});
 			Assert.True(curva > 100);
 			Assert.Equal(2, figuras);

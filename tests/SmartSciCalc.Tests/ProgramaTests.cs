@@ -75,16 +75,6 @@ namespace SmartSciCalc.Tests
 			Assert.Equal("42", Calc.Cima(f));
 		}
 
-		static object Campo(object o, string nombre)
-		{
-			return o.GetType().GetField(nombre, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(o);
-		}
-
-		static void Menu(Form d, string manejador)
-		{
-			d.GetType().GetMethod(manejador, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(d, new object[] { d, System.EventArgs.Empty });
-		}
-
 		[Fact]
 		public void TheDebuggerStopsStepsAndGoes()
 		{
@@ -97,14 +87,14 @@ namespace SmartSciCalc.Tests
 			{
 				Debuger db = (Debuger)d;
 				pasos.Add(db.lastToken.token);
-				ListView llamadas = (ListView)Campo(db, "callsView");
+				ListView llamadas = (ListView)Calc.Campo(db, "callsView");
 				Assert.Equal("»", llamadas.Items[0].Text);
-				Panel fuente = (Panel)Campo(db, "sourceView");
+				Panel fuente = (Panel)Calc.Campo(db, "sourceView");
 				fuente.Refresh();
 				for ( int i = 0; i < 10; i++ )
-					fuente.GetType().GetMethod("OnKeyDown", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(fuente, new object[] { new KeyEventArgs(Keys.Right) });
-				Assert.Equal(db.MaxTokens - 1, Campo(fuente, "selToken"));
-				Menu(d, pasos.Count < 2 ? "menuItemStep_Click" : "menuItemGo_Click");
+					Calc.Invocar(fuente, "OnKeyDown", new KeyEventArgs(Keys.Right));
+				Assert.Equal(db.MaxTokens - 1, Calc.Campo(fuente, "selToken"));
+				Calc.Invocar(d, pasos.Count < 2 ? "menuItemStep_Click" : "menuItemGo_Click");
 			});
 			Assert.Equal(new[] { "1", "2" }, pasos.ToArray());
 			Assert.Equal("3", Calc.Cima(f));
@@ -133,7 +123,7 @@ namespace SmartSciCalc.Tests
 				Alfa(f);
 				Calc.Linea(f, "« TRY DROP DROP CATCH ERR 1 END DROP DROP »");
 				Calc.Funcion(f, "Alg", "Eval");
-			}, d => { if ( d is Debuger ) { paradas++; Menu(d, "menuItemGo_Click"); } else d.Close(); });
+			}, d => { if ( d is Debuger ) { paradas++; Calc.Invocar(d, "menuItemGo_Click"); } else d.Close(); });
 			Assert.True(paradas > 0);
 			Assert.Equal(0, f.nTries);
 		}
