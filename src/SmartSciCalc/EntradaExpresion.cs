@@ -125,7 +125,7 @@ namespace SmartSciCalc
 		}
 		public override bool GetFromMemoria(FormCalc form)
 		{
-			form.Eval(script);
+			Eval(form);
 			return true;
 		}
 	}

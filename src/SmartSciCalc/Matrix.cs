@@ -442,6 +442,17 @@ namespace SmartSciCalc
 
 		public static Matrix operator -(Matrix m1,Matrix m2)
 		{
+			return PorElementos(m1,m2,"-");
+		}
+
+		public static Matrix operator +(Matrix m1,Matrix m2)
+		{
+			return PorElementos(m1,m2,"+");
+		}
+
+		// Aplica op a cada par de elementos de dos matrices de igual dimension
+		private static Matrix PorElementos(Matrix m1,Matrix m2,string op)
+		{
 			int x;
 			int y;
 
@@ -456,27 +467,7 @@ namespace SmartSciCalc
 			{
 				for( x = 0; x < m1.dim2; x++ )
 				{
-					output.Set(y,x,m1.Get(y,x)-m2.Get(y,x));
-				}
-			}
-
-			return output;
-		}
-
-		public static Matrix operator +(Matrix m1,Matrix m2)
-		{
-			if( m1.dim1 != m2.dim1 || m1.dim2 != m2.dim2 )
-			{
-				FormCalc.Error(ErrorCalc.ErrorCalcInvalidDim);
-			}
-
-			Matrix output = new Matrix(m1.dim1,m1.dim2);
-
-			for( int y = 0; y < m1.dim1; y++ )
-			{
-				for( int x = 0; x < m1.dim2; x++ )
-				{
-					output.Set(y,x,m1.Get(y,x)+m2.Get(y,x));
+					output.Set(y,x,m1.Get(y,x).Op(op,m2.Get(y,x)));
 				}
 			}
 
