@@ -68,6 +68,8 @@ namespace Parser
 
 		public bool bExpressionMode=false;
 
+		private bool bComillas=false;
+
 		
 		private System.Collections.Hashtable posicionesToken = new System.Collections.Hashtable();
 
@@ -207,8 +209,8 @@ namespace Parser
 				}
 
 
-				// A character no regex matched becomes a one-character operator. Each quote
-				// switches expression mode on or off.
+				// A character no regex matched becomes a one-character operator. An opening quote
+				// switches expression mode on and its closing quote off.
 				if (token.tipo == TokenTipo.TokenNull)
 				{
 					token.token = str.Substring(0,1);
@@ -216,7 +218,7 @@ namespace Parser
 					str = str.Substring(1);
 
 					if (token.token[0] == '\'')
-						bExpressionMode = !bExpressionMode;
+						bExpressionMode = bComillas = !bComillas;
 
 					idx ++;
 				}

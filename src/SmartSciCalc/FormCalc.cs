@@ -137,6 +137,7 @@ namespace SmartSciCalc
 
     public void SetEntradaAlpha(bool f)
     {
+      indicadores.Invalidate();
     }
 
     public bool UserAbort()

@@ -549,6 +549,7 @@ namespace SmartSciCalc
                         listener.pushStack(EntradaStack.FromString(textoEntrada));
                     SetEntradaTerminada(true);
                     textoEntrada = "";
+                    lastChar = '\0';
                     // Register 0 is logged after a successful push so the history records the
                     // value just entered.
                     if (listener.GetReg(0) != null)
@@ -700,6 +701,7 @@ namespace SmartSciCalc
                 {
                     textoEntrada = TokenAppend(textoEntrada, "");
                     cursorPos = textoEntrada.Length;
+                    lastChar = '\0';
                     Refresh();
                 }
                 else
@@ -904,8 +906,9 @@ namespace SmartSciCalc
                         base.OnKeyDown(arg);
                     }
 
-                    // Each key press re-parses the whole line so errors are marked while typing;
-                    // Debuger.noError is raised around the parse, so the debugger stays shut.
+                    // Each key press re-parses the whole line so errors are flagged while typing;
+                    // the cursor moves to the error only on Enter. Debuger.noError is raised
+                    // around the parse, so the debugger stays shut.
                     try
                     {
                         Debuger.noError++;
@@ -914,7 +917,8 @@ namespace SmartSciCalc
                     }
                     catch (CalcException e)
                     {
-                        MarcarErrorEnEdicion(e);
+                        if (e.obj is Parser.Parser)
+                            listener.errorFlag = true;
                     }
                     finally
                     {
@@ -944,8 +948,8 @@ namespace SmartSciCalc
         {
             if (bEntradaAlpha != flag)
             {
-                listener.SetEntradaAlpha(flag);
                 bEntradaAlpha = flag;
+                listener.SetEntradaAlpha(flag);
                 FunctionGroup.Visible = !flag;
                 LabelFunction.Visible = !flag;
                 Refresh();

@@ -55,15 +55,83 @@ namespace SmartSciCalc.Tests
 		public void LetterEntryMultiTapsAName()
 		{
 			FormCalc f = Calc.Nueva();
-			f.calcEntry._OnKeyDown(new KeyEventArgs(Keys.F9));
-			CalcEntry.TimerAlpha(f.calcEntry);
-			f.calcEntry._OnKeyUp(new KeyEventArgs(Keys.F9));
+			Letras(f);
 			Assert.True(f.IsEntradaAlpha());
 			Calc.Tecla(f, Keys.D2);
 			Calc.Tecla(f, Keys.D2);
 			Calc.Tecla(f, Keys.Enter);
 			Assert.IsType<EntradaNombre>(f.GetReg(0));
 			Assert.Equal("B", Calc.Cima(f));
+		}
+
+		static void Letras(FormCalc f)
+		{
+			f.calcEntry._OnKeyDown(new KeyEventArgs(Keys.F9));
+			CalcEntry.TimerAlpha(f.calcEntry);
+			f.calcEntry._OnKeyUp(new KeyEventArgs(Keys.F9));
+		}
+
+		/// <summary>
+		/// Taps digit keys; each group of one key ends as the pause after it would end it.
+		/// </summary>
+		static void Tocar(FormCalc f, string grupos)
+		{
+			foreach ( string g in grupos.Split(' ') )
+			{
+				foreach ( char c in g )
+					Calc.Tecla(f, Keys.D0 + (c - '0'));
+				CalcEntry.TimerRefresh(f.calcEntry);
+			}
+		}
+
+		[Fact]
+		public void EnterAndASeparatorEndTheTapCycle()
+		{
+			FormCalc f = Calc.Nueva();
+			Letras(f);
+			var cajas = Calc.Dialogos(f, () =>
+			{
+				foreach ( Keys k in new Keys[] { Keys.D2, Keys.D2, Keys.Enter, Keys.D2, Keys.D2, Keys.D2, Keys.Enter } )
+					Calc.Tecla(f, k);
+			});
+			Assert.Empty(cajas);
+			Assert.Equal("C", Calc.Cima(f));
+			Tocar(f, "11");
+			Calc.Tecla(f, Keys.D5);
+			Calc.Tecla(f, Keys.F9);
+			Calc.Tecla(f, Keys.D5);
+			Assert.Equal("«J  J", f.textoEntrada);
+		}
+
+		[Fact]
+		public void AQuotedExpressionWithAMinusIsTypedAndPushed()
+		{
+			FormCalc f = Calc.Nueva();
+			Letras(f);
+			Calc.Tecla(f, Keys.F8);
+			Tocar(f, "11111 1 0 000 3 000 2 11111");
+			Assert.Equal("'10-3-2'", f.textoEntrada);
+			Assert.False(f.errorFlag);
+			Calc.Tecla(f, Keys.Enter);
+			Letras(f);
+			Calc.Funcion(f, "Alg", "Eval");
+			Assert.Equal("5", Calc.Cima(f));
+		}
+
+		[Fact]
+		public void AnErrorIsFlaggedWhileTypingAndMarkedOnEnter()
+		{
+			FormCalc f = Calc.Nueva();
+			Letras(f);
+			Calc.Tecla(f, Keys.F8);
+			Tocar(f, "111111111 1 111111 2");
+			Calc.Tecla(f, Keys.F9);
+			Tocar(f, "3 111111 4 1111111111");
+			Assert.True(f.errorFlag);
+			Assert.Equal("[1,2  3,4]", f.textoEntrada);
+			Assert.Equal(f.textoEntrada.Length, f.cursorPos);
+			Calc.Tecla(f, Keys.Enter);
+			Assert.Equal(8, f.cursorPos);
 		}
 
 		[Fact]
