@@ -33,6 +33,10 @@ namespace SmartSciCalc
 		{
 			return true;
 		}
+		public override EntradaStack Clone()
+		{
+			return (EntradaStack)MemberwiseClone();
+		}
 		public override bool IsInteger()
 		{
 			return !double.IsInfinity(valor) && Math.Floor(valor) == valor;

@@ -155,7 +155,7 @@ namespace SmartSciCalc
 
     public void AddLog(EntradaStack s)
     {
-      log.Add(new TrazaOp(s.ToString()));
+      log.Add(new TrazaOp(s));
     }
 
     protected override void OnResize(System.EventArgs e)
@@ -1670,7 +1670,11 @@ namespace SmartSciCalc
         if (i != null && i is TrazaOp)
         {
           calcEntry.LabelFunction.Text = ((TrazaOp)i).funcion;
-          this.EvalFunction(calcEntry.LabelFunction.Text);
+          PushUndo();
+          if (((TrazaOp)i).entrada != null)
+            pushStack(((TrazaOp)i).entrada.Clone());
+          else this.EvalFunction(calcEntry.LabelFunction.Text);
+          this.Redraw();
         }
       }
     }
@@ -1728,10 +1732,12 @@ namespace SmartSciCalc
     {
       try
       {
+        PushUndo();
         Funciones.Edit(this);
       }
       catch (Exception err)
       {
+        RecoverState();
         ShowError(err);
       }
     }

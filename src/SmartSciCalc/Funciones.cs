@@ -266,6 +266,8 @@ namespace SmartSciCalc
 		public static EntradaStack Swap(FormCalc form)
 		{
 			EntradaStack t = form.GetReg(1);
+			if (t == null)
+				FormCalc.Error(ErrorCalc.ErrorCalcNoParm,null,"Stack empty");
 			form.SetReg(1,form.GetReg(0));
 			form.SetReg(0,t);
 			return t;
@@ -1122,7 +1124,7 @@ namespace SmartSciCalc
 		public static EntradaStack StackNth(FormCalc form)
 		{
 			EntradaStack i = form.popStack();
-			return form.pushStack(form.GetReg(i.ToInteger())).SetLabel("Stack ["+i+"]");
+			return form.pushStack(form.GetReg(i.ToInteger()).Clone()).SetLabel("Stack ["+i+"]");
 		}
 
 		/// <summary>

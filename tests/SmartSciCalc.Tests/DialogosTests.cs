@@ -28,6 +28,16 @@ namespace SmartSciCalc.Tests
 			Calc.Dialogos(f, () => Calc.Menu(f, "menuItem4_Click"), d => Elegir(d, "listViewLog", "+"));
 			Assert.Equal("7", Calc.Cima(f));
 			Assert.Equal("+", f.calcEntry.LabelFunction.Text);
+			Calc.Dialogos(f, () => Calc.Menu(f, "menuItem4_Click"), d => Elegir(d, "listViewLog", "4"));
+			Assert.IsType<EntradaDouble>(f.GetReg(0));
+			Assert.Equal("4", Calc.Cima(f));
+			Calc.Funcion(f, "Stack", "Drop");
+			Calc.Funcion(f, "Stack", "Drop");
+			Calc.Numero(f, "9");
+			var cajas = Calc.Dialogos(f, () => Calc.Menu(f, "menuItem4_Click"), d => { if ( d is BrowseLog ) Elegir(d, "listViewLog", "+"); else d.Close(); });
+			Assert.Contains(cajas, c => c.Contains("Stack empty"));
+			Assert.Equal(1, f.SizeStack());
+			Assert.Equal("9", Calc.Cima(f));
 		}
 
 		[Fact]
@@ -54,6 +64,13 @@ namespace SmartSciCalc.Tests
 			});
 			Assert.Equal("{1,2,3}", Calc.Cima(f));
 			Calc.Dialogos(f, () => Calc.Menu(f, "menuItemEdit_Click"));
+			Assert.Equal("{1,2,3}", Calc.Cima(f));
+			Calc.Dialogos(f, () => Calc.Menu(f, "menuItemEdit_Click"), d =>
+			{
+				if ( !(d is Edit) ) { d.Close(); return; }
+				((TextBox)Calc.Campo(d, "textBoxEdit")).Text = "(1+";
+				Calc.Invocar(d, "menuItem1_Click");
+			});
 			Assert.Equal("{1,2,3}", Calc.Cima(f));
 			var cajas = Calc.Dialogos(f, () => Calc.Menu(f, "menuItemView_Click"));
 			Assert.Single(cajas);

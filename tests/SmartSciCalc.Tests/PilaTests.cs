@@ -38,6 +38,18 @@ namespace SmartSciCalc.Tests
 			Calc.Numero(f, "1");
 			Calc.Funcion(f, "Stack", "StackNth");
 			Assert.Equal("20", Calc.Cima(f));
+			Assert.Null(f.GetReg(2).label);
+		}
+
+		[Fact]
+		public void SwapOfOneEntryShowsStackEmpty()
+		{
+			FormCalc f = Calc.Nueva();
+			Calc.Numero(f, "4");
+			var cajas = Calc.Dialogos(f, () => Calc.Funcion(f, "Stack", "Swap"));
+			Assert.Contains(cajas, c => c.Contains("Stack empty"));
+			Assert.Equal(1, f.SizeStack());
+			Assert.Equal("4", Calc.Cima(f));
 		}
 
 		[Fact]
