@@ -249,6 +249,7 @@ namespace SmartSciCalc
       memorias.Clear();
       registros.Clear();
       memoriasOrder = new ArrayList();
+      GrupoFunciones.SetLib(null);
       foreach (string s in memoriasPorDefecto)
       {
         this.AddMemoria(s,null);
@@ -611,6 +612,9 @@ namespace SmartSciCalc
           // match the order written by StoreMemories.
           XmlNode m = doc.DocumentElement.ChildNodes[0];
 
+          // The memories take their menu entries from the names below, so they are loaded into a
+          // library of their own that nothing lists.
+          FormCalc.currentLibrary = new GrupoFunciones();
           foreach (XmlNode mem in m.ChildNodes)
           {
             try
@@ -621,6 +625,7 @@ namespace SmartSciCalc
               AddMemoria(nombre,EntradaStack.FromStringDelayed(mem.InnerXml, nombre));
             } catch(Exception) {}
           }
+          GrupoFunciones.SetLib(null);
 
           {
             XmlNode mem = doc.DocumentElement.ChildNodes[1];
@@ -630,8 +635,8 @@ namespace SmartSciCalc
               try
               {
                 string nombre = mname.Attributes["Name"].Value;
-                // The memories above already put their names in the menus.
-                if (!memorias.Contains(nombre.ToUpper()))
+                // The default names are already in the menus.
+                if (!FuncionCalculadora.GetGrupo("Recall").lista.Contains(nombre))
                   FuncionCalculadora.AddFuncionAlmacen(this,nombre);
               } catch(Exception) {}
             }
@@ -642,10 +647,14 @@ namespace SmartSciCalc
 
             foreach (XmlNode nl in libs.ChildNodes)
             {
-              // Loose Name entries at the library level have no group of their own and are
-              // skipped.
+              // Loose Name entries at the library level have no group of their own and go back
+              // into Libs, but for those it holds from the start.
               if (nl.Name == "Name")
+              {
+                if (!GrupoFunciones.GetLibs().lista.Contains(nl.Attributes["Name"].Value))
+                  GrupoFunciones.GetLibs().Add(nl.Attributes["Name"].Value);
                 continue;
+              }
 
               string nombrelib = nl.Attributes["Name"].Value;
 
@@ -1976,9 +1985,9 @@ namespace SmartSciCalc
         if (FormCalc.currentLibrary == null)
           FuncionCalculadora.AddFuncionAlmacen(this,nombre);
       }
-      // Names starting with '_' are kept out of the library listing. Re-assigning a name adds it
-      // to the current library again.
-      if (FormCalc.currentLibrary != null && nombre[0] != '_')
+      // Names starting with '_' are kept out of the library listing, and a name already in the
+      // current library is not added again.
+      if (FormCalc.currentLibrary != null && nombre[0] != '_' && !currentLibrary.lista.Contains(nombre.ToUpper()))
         currentLibrary.Add(nombre.ToUpper());
     }
   }

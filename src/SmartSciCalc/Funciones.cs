@@ -1391,7 +1391,7 @@ namespace SmartSciCalc
 			// not leave the text pending.
 			string expr = "'"+form.textoEntrada+"'";
 			form.textoEntrada = "";
-			form.bEntradaTerminada = true;
+			form.calcEntry.SetEntradaTerminada(true);
 			EntradaStack val = EntradaStack.FromString(expr);
 			// Evaluar la expresion
 			if (val is EntradaExpresion)
@@ -1472,7 +1472,7 @@ namespace SmartSciCalc
 
 		public static EntradaStack ChLib(FormCalc form)
 		{
-			FormCalc.currentLibrary=GrupoFunciones.GetLibs();
+			GrupoFunciones.SetLib(form.popStack().ToUserString());
 			return null;
 		}
 

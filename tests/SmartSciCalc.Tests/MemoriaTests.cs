@@ -1,3 +1,4 @@
+using System.IO;
 using System.Windows.Forms;
 using Xunit;
 
@@ -29,14 +30,21 @@ namespace SmartSciCalc.Tests
 			FormCalc f = Calc.Nueva();
 			Calc.Linea(f, "\"Geo\"");
 			Calc.Funcion(f, "More/Memory", "NewLib");
-			Calc.Numero(f, "7");
-			Calc.Linea(f, "'PI2'");
-			Calc.Funcion(f, "More/Memory", "Sto");
+			for ( int i = 0; i < 2; i++ )
+			{
+				Calc.Numero(f, "7");
+				Calc.Linea(f, "'PI2'");
+				Calc.Funcion(f, "More/Memory", "Sto");
+			}
 			GrupoFunciones lib = (GrupoFunciones)GrupoFunciones.allGrupos["Geo"];
-			Assert.Contains("PI2", lib.lista.ToArray());
+			Assert.Equal(new object[] { "PI2" }, lib.lista.ToArray());
 			Assert.DoesNotContain("PI2", FuncionCalculadora.GetGrupo("Recall").lista.ToArray());
+			Calc.Linea(f, "\"\"");
 			Calc.Funcion(f, "More/Memory", "ChLib");
-			Assert.Same(GrupoFunciones.GetLibs(), FormCalc.currentLibrary);
+			Assert.Null(FormCalc.currentLibrary);
+			Calc.Linea(f, "\"Geo\"");
+			Calc.Funcion(f, "More/Memory", "ChLib");
+			Assert.Same(lib, FormCalc.currentLibrary);
 			Calc.Linea(f, "\"Geo\"");
 			Calc.Funcion(f, "More/Memory", "RemoveLib");
 			Assert.DoesNotContain(lib, GrupoFunciones.GetLibs().lista.ToArray());
@@ -71,6 +79,32 @@ namespace SmartSciCalc.Tests
 			Assert.Equal("30", Calc.Cima(g));
 		}
 
+		[Fact]
+		public void TheNextStartListsTheSameNamesAndLibraries()
+		{
+			FormCalc f = Calc.Nueva();
+			Calc.Numero(f, "42");
+			Calc.Funcion(f, "More/Store", "-> X");
+			Calc.Linea(f, "\"LIB\"");
+			Calc.Funcion(f, "More/Memory", "NewLib");
+			Calc.Numero(f, "7");
+			Calc.Linea(f, "'C'");
+			Calc.Funcion(f, "More/Memory", "Sto");
+			Calc.Linea(f, "\"\"");
+			Calc.Funcion(f, "More/Memory", "ChLib");
+			Calc.Numero(f, "5");
+			Calc.Linea(f, "'D'");
+			Calc.Funcion(f, "More/Memory", "Sto");
+			f.StoreMemories();
+			string xml = File.ReadAllText(Path.Combine(FormCalc.GetPath(), "Calc.xml"));
+			FormCalc g = Calc.Nueva(false);
+			Assert.Contains("D", FuncionCalculadora.GetGrupo("Recall").lista.ToArray());
+			Assert.DoesNotContain("C", FuncionCalculadora.GetGrupo("Recall").lista.ToArray());
+			Assert.Equal(new object[] { "C" }, ((GrupoFunciones)GrupoFunciones.allGrupos["LIB"]).lista.ToArray());
+			g.StoreMemories();
+			Assert.Equal(xml, File.ReadAllText(Path.Combine(FormCalc.GetPath(), "Calc.xml")));
+		}
+
 		static string[] Pila(FormCalc f)
 		{
 			string[] s = new string[f.SizeStack()];
@@ -83,6 +117,8 @@ namespace SmartSciCalc.Tests
 		public void ClearMemAsksThenBringsBackTheDefaults()
 		{
 			FormCalc f = Calc.Nueva();
+			Calc.Linea(f, "\"Geo\"");
+			Calc.Funcion(f, "More/Memory", "NewLib");
 			Calc.Numero(f, "1");
 			Calc.Linea(f, "'Q'");
 			Calc.Funcion(f, "More/Memory", "Sto");
@@ -90,6 +126,7 @@ namespace SmartSciCalc.Tests
 			Assert.Contains(cajas, c => c.Contains("Clear all memory?"));
 			Assert.Null(f.GetValorMemoria("Q"));
 			Assert.Equal(17, f.memorias.Count);
+			Assert.Equal(17, FuncionCalculadora.GetGrupo("Recall").Count);
 			Assert.Contains(GrupoFunciones.GetLibs(), FuncionCalculadora.root.lista.ToArray());
 		}
 	}

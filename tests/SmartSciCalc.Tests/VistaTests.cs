@@ -91,18 +91,19 @@ namespace SmartSciCalc.Tests
 			var cajas = Calc.Dialogos(f, () => {
 			Calc.Menu(f, "menuItemAlg_Click");
 			Assert.Equal(7, FuncionCalculadora.GetGrupo("Op").Count);
+			Calc.Tecla(f, Keys.D1);
+			Calc.Funcion(f, "Op", "+");
 			Calc.Funcion(f, "Log", "Sq");
-			Assert.Equal("Sq(", f.textoEntrada);
+			Assert.Equal("1+Sq(", f.textoEntrada);
 			Assert.Equal("<Enter>", f.calcEntry.LabelFunction.Text);
 			Calc.Tecla(f, Keys.D3);
 			Calc.Funcion(f, "Op", ")");
-			Calc.Funcion(f, "Op", "+");
-			Calc.Tecla(f, Keys.D1);
 			Calc.Funcion(f, "Op", "<Enter>");
 			});
 			Assert.Equal("", string.Join(";", cajas));
 			Assert.Equal("10", Calc.Cima(f));
 			Assert.True(f.bEntradaTerminada);
+			Assert.False(f.errorFlag);
 			Calc.Menu(f, "menuItemRpn_Click");
 			Assert.Equal(4, FuncionCalculadora.GetGrupo("Op").Count);
 			Calc.Tecla(f, Keys.Left);
