@@ -859,8 +859,9 @@ namespace SmartSciCalc
 		}
 
 		/// <summary>
-		/// The stack holds container, then op2, then op1 on top. Set mutates the container in place
-		/// and pushes nothing back.
+		/// The stack holds container, then op2, then op1 on top. Set mutates the container in place;
+		/// an array, matrix or vector is pushed back, as the stack and memories hand out copies of
+		/// them, while maps and forms are shared and push nothing.
 		/// </summary>
 		public static EntradaStack Set(FormCalc form)
 		{
@@ -868,6 +869,8 @@ namespace SmartSciCalc
 			EntradaStack op2 = form.popStack();
 			EntradaStack op3 = form.popStack();
 			op3.Set(op1,op2);
+			if (op3 is EntradaArray || op3 is Matrix || op3 is Vector)
+				return form.pushStack(op3);
 			return null;
 		}
 

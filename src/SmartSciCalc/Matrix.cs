@@ -690,12 +690,11 @@ namespace SmartSciCalc
 		// desde dim2-dim1 hasta dim2
 		public void GaussJordan()
 		{
-			// primero ordena 
-			Sort();
-
 			// deja la parte izquierda como la identidad
 			for( int i = 0; i < dim1; i++ )
 			{
+				// ordena las filas aun no usadas, asi el pivote es el mayor de su columna
+				Sort(i);
 				if( Normalize(i) )
 				{
 					Reduce(i);
@@ -760,15 +759,15 @@ namespace SmartSciCalc
 			}
 		}
 		
-		public void Sort()
+		public void Sort(int desde)
 		{
 			try
 			{
-				// Bubble sort over dim1 passes, so rows end up in descending order compared column
-				// by column.
+				// Bubble sort over dim1 passes, so rows from desde on end up in descending order
+				// compared column by column.
 				for( int i = 0; i < dim1; i++ )
 				{
-					for( int j = 0; j < dim1-1; j++ )
+					for( int j = desde; j < dim1-1; j++ )
 					{
 						// hace un sort de burbuja
 						if( CompareLineas(j,j+1) < 0 )

@@ -26,6 +26,10 @@ namespace SmartSciCalc.Tests
 			Calc.Numero(f, "1");
 			Calc.Funcion(f, "Array", "ArrayRemove");
 			Assert.Equal("{9,2,3,4}", Calc.Cima(f));
+			Calc.Numero(f, "7");
+			Calc.Numero(f, "1");
+			Calc.Funcion(f, "Array", "Set");
+			Assert.Equal("{9,7,3,4}", Calc.Cima(f));
 			Calc.Funcion(f, "Stack", "Dup");
 			Calc.Funcion(f, "Array", "Size");
 			Assert.Equal("4", Calc.Cima(f));
@@ -61,6 +65,9 @@ namespace SmartSciCalc.Tests
 			Lineas(f, "[[1,2][3,4]]");
 			Calc.Funcion(f, "Op", "-");
 			Assert.Equal("[[1,0]\n[0,1]]", Calc.Cima(f));
+			Lineas(f, "[[1,2][3,4]]", "9", "(1,1)");
+			Calc.Funcion(f, "Matrix", "Set");
+			Assert.Equal("[[1,2]\n[3,9]]", Calc.Cima(f));
 			Lineas(f, "[[1,2][3,4]]");
 			f.EvalFunction("TRANSPOSE");
 			Assert.Equal("[[1,3]\n[2,4]]", Calc.Cima(f));
@@ -88,6 +95,9 @@ namespace SmartSciCalc.Tests
 			Lineas(f, "[[0,1][-1,0]]");
 			f.EvalFunction("INV");
 			Assert.Equal("[[0,-1]\n[1,0]]", Calc.Cima(f));
+			Lineas(f, "[[1,1,0][1,1,1][0,1,1]]");
+			f.EvalFunction("INV");
+			Assert.Equal("[[0,1,-1]\n[1,-1,1]\n[-1,1,0]]", Calc.Cima(f));
 		}
 
 		[Fact]
