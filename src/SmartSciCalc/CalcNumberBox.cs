@@ -205,6 +205,11 @@ namespace SmartSciCalc
             this.Focus(); return true;
         }
 
+        // The arrows are the box's own keys, not the form's focus moves.
+        protected override bool IsInputKey(Keys keyData) {
+            return keyData == Keys.Left || keyData == Keys.Right || keyData == Keys.Up || keyData == Keys.Down || base.IsInputKey(keyData);
+        }
+
 		protected void CalcNumberBox_GotFocus(object sender, System.EventArgs e) {
 			bBorrar = true;
 			Refresh();

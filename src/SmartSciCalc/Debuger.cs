@@ -90,7 +90,7 @@ namespace SmartSciCalc
         if(control != null)
         {
           control.Location = new Point(0,0);
-          control.Size = new Size(this.Width,this.Height);
+          control.Size = new Size(this.ClientSize.Width,this.ClientSize.Height);
         }
       }
     }

@@ -1408,12 +1408,18 @@ namespace SmartSciCalc
       lastFunction = op;
       if (this.GetReg(0) != null)
       {
-        // The label is attached to whatever the method pushes, and it is cleared if the top object
-        // does not handle the method.
+        // The label is attached to whatever the method pushes, and it is cleared when the method
+        // ends or the top object does not handle it.
         toInsertLabel = "Method: " + op;
-        if (GetReg(0).EvalMethod(op.ToUpper(),this))
-          return;
-        toInsertLabel = null;
+        try
+        {
+          if (GetReg(0).EvalMethod(op.ToUpper(),this))
+            return;
+        }
+        finally
+        {
+          toInsertLabel = null;
+        }
       }
       FuncionCalculadora o = FuncionCalculadora.GetFun(op);
       if (o != null)

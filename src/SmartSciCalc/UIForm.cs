@@ -229,7 +229,7 @@ namespace SmartSciCalc
         case "SETFOCUS":
         {
             form.popStack();
-            s=form.popStack().ToUserString();
+            s=form.popNombre();
             control=(Control)controlesPorNombre[s];
             if(control!=null)
             {

@@ -86,7 +86,8 @@ namespace SmartSciCalc.Tests
 			f.pushStack(u);
 			f.EvalFunction("SHOW");
 			Assert.True(u.formulario.Visible);
-			Calc.Linea(f, "\"C1\"");
+			Calc.Linea(f, "'C1'");
+			Assert.Null(f.GetReg(0).label);
 			f.pushStack(u);
 			var cajas = Calc.Dialogos(f, () => f.EvalFunction("SETFOCUS"));
 			Assert.Empty(cajas);
@@ -99,6 +100,11 @@ namespace SmartSciCalc.Tests
 			f.pushStack(u);
 			f.EvalFunction("SHOWCONTROL");
 			Assert.False(((Control)u.controlesPorNombre["T1"]).Visible);
+			CalcNumberBox n = (CalcNumberBox)u.controlesPorNombre["N1"];
+			n.Focus();
+			Message m = Message.Create(n.Handle, 0x100, (System.IntPtr)Keys.Left, System.IntPtr.Zero);
+			Assert.False(n.PreProcessMessage(ref m));
+			Assert.True(n.Focused);
 			u.formulario.Close();
 		}
 
