@@ -264,6 +264,10 @@ namespace SmartSciCalc
 		}
 
 		public static string[] metodos = { "Interval", "Code", "Sto", "Rcl", "Enabled" };
+		public override void BuildGrupoFunciones(GrupoFunciones g)
+		{
+			g.SetFunciones(metodos);
+		}
 		public override bool EvalMethod(string op, FormCalc form)
 		{
 			switch ( op.ToUpper() )
@@ -273,7 +277,9 @@ namespace SmartSciCalc
 					// Each method first pops its own name, then its arguments, in that order.
 					form.popStack(); // Pop "INTERVAL";
 					double interv = form.popStack().ToDouble();
-					timer.Interval = (int)interv;
+					// A stopped timer keeps the interval for the next enable.
+					if ( timer != null )
+						timer.Interval = (int)interv;
 					timeSpan = interv;
 					return true;
 				}

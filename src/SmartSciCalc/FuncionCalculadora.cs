@@ -395,6 +395,7 @@ namespace SmartSciCalc {
             root.Add(new GrupoFunciones("Real", funcionesReales));
             root.Add(new GrupoFunciones("Func", funcionesFunciones));
             root.Add(new GrupoFunciones("Alg", funcionesExpresion));
+            root.Add(new GrupoFunciones("Draw", funcionesDraw));
             root.Add(new GrupoFunciones("Cmplx", funcionesComplex));
             root.Add(new GrupoFunciones("Array", funcionesArray));
             root.Add(new GrupoFunciones("Matrix", funcionesMatrix));

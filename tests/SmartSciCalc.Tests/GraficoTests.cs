@@ -56,7 +56,7 @@ namespace SmartSciCalc.Tests
 			{
 				Calc.Linea(f, "(0,0)");
 				Calc.Linea(f, "(1,0)");
-				f.EvalFunction(fig);
+				Calc.Funcion(f, "Draw", fig);
 				Assert.Equal(fig, Calc.Cima(f));
 				EntradaStack e = EntradaStack.FromString(f.GetReg(0).ToStringRecoverable());
 				Assert.Equal(fig, e.ToString());
