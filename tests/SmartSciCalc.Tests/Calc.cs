@@ -35,6 +35,16 @@ namespace SmartSciCalc.Tests
 			return f;
 		}
 
+		/// <summary>
+		/// Holds F9 for a second, which turns letter entry on or off.
+		/// </summary>
+		public static void Letras(FormCalc f)
+		{
+			f.calcEntry._OnKeyDown(new KeyEventArgs(Keys.F9));
+			CalcEntry.TimerAlpha(f.calcEntry);
+			f.calcEntry._OnKeyUp(new KeyEventArgs(Keys.F9));
+		}
+
 		public static void Tecla(FormCalc f, Keys k)
 		{
 			f.calcEntry._OnKeyDown(new KeyEventArgs(k));

@@ -55,20 +55,13 @@ namespace SmartSciCalc.Tests
 		public void LetterEntryMultiTapsAName()
 		{
 			FormCalc f = Calc.Nueva();
-			Letras(f);
+			Calc.Letras(f);
 			Assert.True(f.IsEntradaAlpha());
 			Calc.Tecla(f, Keys.D2);
 			Calc.Tecla(f, Keys.D2);
 			Calc.Tecla(f, Keys.Enter);
 			Assert.IsType<EntradaNombre>(f.GetReg(0));
 			Assert.Equal("B", Calc.Cima(f));
-		}
-
-		static void Letras(FormCalc f)
-		{
-			f.calcEntry._OnKeyDown(new KeyEventArgs(Keys.F9));
-			CalcEntry.TimerAlpha(f.calcEntry);
-			f.calcEntry._OnKeyUp(new KeyEventArgs(Keys.F9));
 		}
 
 		/// <summary>
@@ -88,7 +81,7 @@ namespace SmartSciCalc.Tests
 		public void EnterAndASeparatorEndTheTapCycle()
 		{
 			FormCalc f = Calc.Nueva();
-			Letras(f);
+			Calc.Letras(f);
 			var cajas = Calc.Dialogos(f, () =>
 			{
 				foreach ( Keys k in new Keys[] { Keys.D2, Keys.D2, Keys.Enter, Keys.D2, Keys.D2, Keys.D2, Keys.Enter } )
@@ -107,13 +100,13 @@ namespace SmartSciCalc.Tests
 		public void AQuotedExpressionWithAMinusIsTypedAndPushed()
 		{
 			FormCalc f = Calc.Nueva();
-			Letras(f);
+			Calc.Letras(f);
 			Calc.Tecla(f, Keys.F8);
 			Tocar(f, "11111 1 0 000 3 000 2 11111");
 			Assert.Equal("'10-3-2'", f.textoEntrada);
 			Assert.False(f.errorFlag);
 			Calc.Tecla(f, Keys.Enter);
-			Letras(f);
+			Calc.Letras(f);
 			Calc.Funcion(f, "Alg", "Eval");
 			Assert.Equal("5", Calc.Cima(f));
 		}
@@ -122,7 +115,7 @@ namespace SmartSciCalc.Tests
 		public void AnErrorIsFlaggedWhileTypingAndMarkedOnEnter()
 		{
 			FormCalc f = Calc.Nueva();
-			Letras(f);
+			Calc.Letras(f);
 			Calc.Tecla(f, Keys.F8);
 			Tocar(f, "111111111 1 111111 2");
 			Calc.Tecla(f, Keys.F9);

@@ -101,13 +101,6 @@ namespace SmartSciCalc.Tests
 			Assert.False(f.debuger.forceBreak);
 		}
 
-		static void Alfa(FormCalc f)
-		{
-			f.calcEntry._OnKeyDown(new KeyEventArgs(Keys.F9));
-			CalcEntry.TimerAlpha(f.calcEntry);
-			f.calcEntry._OnKeyUp(new KeyEventArgs(Keys.F9));
-		}
-
 		[Fact]
 		public void ErrorsInAProgramStopInTheDebuggerUnlessCaught()
 		{
@@ -115,12 +108,12 @@ namespace SmartSciCalc.Tests
 			int paradas = 0;
 			var cajas = Calc.Dialogos(f, () =>
 			{
-				Alfa(f);
+				Calc.Letras(f);
 				Calc.Tecla(f, Keys.D1);
 				Calc.Tecla(f, Keys.D1);
 				Assert.True(f.errorFlag);
 				Assert.Equal(0, Debuger.noError);
-				Alfa(f);
+				Calc.Letras(f);
 				Calc.Linea(f, "« TRY DROP DROP CATCH ERR 1 END DROP DROP »");
 				Calc.Funcion(f, "Alg", "Eval");
 			}, d => { if ( d is Debuger ) { paradas++; Calc.Invocar(d, "menuItemGo_Click"); } else d.Close(); });
