@@ -647,8 +647,8 @@ namespace SmartSciCalc
 
             foreach (XmlNode nl in libs.ChildNodes)
             {
-              // Loose Name entries at the library level have no group of their own and go back
-              // into Libs, but for those it holds from the start.
+              // Loose Name entries at the library level have no group of their own; they go back
+              // into Libs unless it already holds them, as it holds Load from the start.
               if (nl.Name == "Name")
               {
                 if (!GrupoFunciones.GetLibs().lista.Contains(nl.Attributes["Name"].Value))
