@@ -321,6 +321,8 @@ namespace Parser
 				return null;
 			}
 			ValorStack p2 = Termino();
+			if (p2 == null)
+				SyntaxError("Expected Term");
 			
 			if (GetNextToken().token != ")")
 				SyntaxError("Expected )");

@@ -112,6 +112,19 @@ namespace SmartSciCalc.Tests
 		}
 
 		[Fact]
+		public void AComplexLiteralIsTypedWithoutABoxAndPushed()
+		{
+			FormCalc f = Calc.Nueva();
+			Calc.Letras(f);
+			var cajas = Calc.Dialogos(f, () => Tocar(f, "111111 0000000000 11111 111111111111 1111111"));
+			Assert.Empty(cajas);
+			Assert.Equal("(0,1)", f.textoEntrada);
+			Calc.Tecla(f, Keys.Enter);
+			Assert.IsType<Complex>(f.GetReg(0));
+			Assert.Equal("(0,1)", Calc.Cima(f));
+		}
+
+		[Fact]
 		public void AnErrorIsFlaggedWhileTypingAndMarkedOnEnter()
 		{
 			FormCalc f = Calc.Nueva();
