@@ -203,6 +203,7 @@ namespace Parser
 							tokenList[tokenList.Count-1] = token;
 							str = str.Substring(m.Index + m.Length);
 							idx += m.Length;
+							SetTokenPosition(token, GetTokenPosition(tPrev).start, idx);
 							continue;
 						}
 					}

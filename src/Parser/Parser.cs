@@ -529,11 +529,12 @@ namespace Parser
 					else if (t.tipoReservada == TipoReservada.ReservadaDo && !inWhileUntil)
 					{
 						// While this flag is set, a nested while/until is not taken as a new loop,
-						// so it can close the do body.
+						// so it can close the do body; an enclosing do gets its flag back after.
+						bool inDoWhileFuera = inDoWhile;
 						inDoWhile = true;
 						GetNextToken();
 						ValorStack p2 = ListaOrdenes();
-						inDoWhile = false;
+						inDoWhile = inDoWhileFuera;
 						Token t2 = GetNextToken();
 						if (!t2.IsReserved(TipoReservada.ReservadaUntil))
 							if (!t2.IsReserved(TipoReservada.ReservadaWhile))

@@ -35,10 +35,10 @@ namespace Parser
 											new string[]{"^"}
 									};
 		
-		Brush blackBrush=new SolidBrush(Color.Black);
-		Brush blueBrush=new SolidBrush(Color.Blue);
-		Brush greenBrush=new SolidBrush(Color.Green);
-		Brush ltblueBrush=new SolidBrush(Color.DarkBlue);
+		static Brush blackBrush=new SolidBrush(Color.Black);
+		static Brush blueBrush=new SolidBrush(Color.Blue);
+		static Brush greenBrush=new SolidBrush(Color.Green);
+		static Brush ltblueBrush=new SolidBrush(Color.DarkBlue);
 	
 	public ValorStack(Token tok,ValorStack[] h)
 	{
@@ -105,7 +105,7 @@ namespace Parser
 			valor.hijos=new ValorStack[hijos.Length];
 			for (int i=0;i<hijos.Length;i++)
 			{
-				valor.hijos[i]=hijos[i].Clone();
+				valor.hijos[i]=hijos[i]==null ? null : hijos[i].Clone();
 			}
 		}
 		return valor;
@@ -122,7 +122,8 @@ namespace Parser
 		{
 			for (int i=0;i<hijos.Length;i++)
 			{
-				hijos[i]=hijos[i].Replace(que,por);
+				if (hijos[i]!=null)
+					hijos[i]=hijos[i].Replace(que,por);
 			}
 		}
 		return this;
@@ -225,7 +226,8 @@ namespace Parser
 		}
 		
 		for (int i=0;i<hijos.Length;i++)
-			hijos[i].Sort();
+			if (hijos[i]!=null)
+				hijos[i].Sort();
 		
 		return bSwitched;
 	}
@@ -247,7 +249,7 @@ namespace Parser
 				return false;
 			for (int i=0;i<hijos.Length;i++)
 			{
-				if (!hijos[i].SonIguales(s.hijos[i]))
+				if ((hijos[i]==null || s.hijos[i]==null) ? hijos[i]!=s.hijos[i] : !hijos[i].SonIguales(s.hijos[i]))
 					return false;
 			}
 		}
@@ -293,11 +295,14 @@ namespace Parser
 
 	public static string AsString(ValorStack s)
 	{
+		// Starts at no indentation, and gives the enclosing block its own back after.
+		int indentacionFuera=indentacion;
 		indentacion=0;
+		string str="¤";
 		if(s!=null)
-			return s.AsString();
-		else
-			return "¤";
+			str=s.AsString();
+		indentacion=indentacionFuera;
+		return str;
 	}
 
 	public string AsString()
@@ -542,12 +547,15 @@ namespace Parser
 
 	public bool Draw(Graphics g, Rectangle rect, SmartSciCalc.SizeClip size, SmartSciCalc.Alineacion a, object n, Color fondo)
 	{
-		g.FillRectangle(new SolidBrush(fondo),rect);
+		using (Brush brushFondo=new SolidBrush(fondo))
+			g.FillRectangle(brushFondo,rect);
 		Brush brush;
 		int nToken=0;
-		foreach(int i in renderContext.orden)
+		// The tokens are those that GetSize laid out for this block, kept in size.
+		RenderContext context=(RenderContext)size.context;
+		foreach(int i in context.orden)
 		{
-				TokenRender tok=(TokenRender)renderContext[i];
+				TokenRender tok=(TokenRender)context[i];
 				int x=(int)(rect.Left + tok.pos.X);
 				int y=(int)(rect.Top + tok.pos.Y);
 				

@@ -166,6 +166,8 @@ namespace SmartSciCalc.Tests
 			Assert.True(f.errorFlag);
 			Assert.Equal("«1 2 FOR 3 NEXT»", f.textoEntrada);
 			Assert.Equal(15, f.cursorPos);
+			Assert.False(Calc.Linea(f, "« 1 NEXT -5 »"));
+			Assert.Equal(11, f.cursorPos);
 		}
 	}
 }

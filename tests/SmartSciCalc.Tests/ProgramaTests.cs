@@ -34,6 +34,7 @@ namespace SmartSciCalc.Tests
 			Assert.Equal("4", Calc.Cima(Ejecutar("« 0 -> N UNTIL N 3 > DO N 1 + -> N END N »")));
 			Assert.Equal("4", Calc.Cima(Ejecutar("« 0 -> N DO N 1 + -> N UNTIL N 3 > END N »")));
 			Assert.Equal("6", Calc.Cima(Ejecutar("« 0 1 2 3 3 ->ARRAY FOR K K + NEXT »")));
+			Assert.Equal("9", Calc.Cima(Ejecutar("« 0 -> N 0 -> S DO 0 -> M DO M 1 + -> M S 1 + -> S UNTIL M 2 > END N 1 + -> N UNTIL N 2 > END S »")));
 		}
 
 		[Fact]
@@ -47,6 +48,8 @@ namespace SmartSciCalc.Tests
 			f = Ejecutar("« 5 RETURN 6 »");
 			Assert.Equal(1, f.SizeStack());
 			Assert.Equal("5", Calc.Cima(f));
+			Calc.Linea(f, "« IF 'X+Y' THEN 2 ELSE 3 END »");
+			Assert.Equal("« IF\n 'X+Y' THEN 2 \nELSE\n 3 \nEND\n »", Calc.Cima(f));
 			f = Ejecutar("« 7 -> L 'L+1' »");
 			Assert.Equal("'L+1'", Calc.Cima(f));
 			Assert.Null(f.GetMemoria("L"));
