@@ -248,9 +248,9 @@ namespace SmartSciCalc {
 						catName = miNodo.Attributes["cat"].Value;
 						miNombre = miNodo.Attributes["name"].Value;
 						miNombre2 = miNodo.Attributes["short"].Value;
-						// double.Parse uses the current culture, so the decimal separator in the
-						// file must match the machine's regional settings.
-						miValor = double.Parse(miNodo.Attributes["units"].Value);
+						// The factor is written with a '.' decimal point, whatever the machine's
+						// regional settings.
+						miValor = double.Parse(miNodo.Attributes["units"].Value, System.Globalization.CultureInfo.InvariantCulture);
 						// A category name not yet known creates a new category, which is appended
 						// after the built-in ones and gets the next index.
 						if (categoriasHash.ContainsKey(catName)) {

@@ -128,13 +128,14 @@ namespace SmartSciCalc
 
 				}
 
-			string s="<Funcion"+pendsc+"><exp>"+funcion.GetExpresion()+"</exp>";
+			// The texts are escaped, since an expression may hold a < comparison.
+			string s="<Funcion"+pendsc+"><exp>"+System.Security.SecurityElement.Escape(funcion.GetExpresion())+"</exp>";
 
 
 
 			foreach (EntradaExpresion v in variables) {
 
-				s+="<var>"+v.GetExpresion()+"</var>";
+				s+="<var>"+System.Security.SecurityElement.Escape(v.GetExpresion())+"</var>";
 
 				}
 
@@ -282,7 +283,7 @@ namespace SmartSciCalc
 
 			// The first child must be the expression and every later child is one variable, in
 			// declaration order.
-			funcion=new EntradaExpresion(node.ChildNodes[0].InnerXml);
+			funcion=new EntradaExpresion(node.ChildNodes[0].InnerText);
 
 			variables=new EntradaExpresion[node.ChildNodes.Count-1];
 
@@ -290,7 +291,7 @@ namespace SmartSciCalc
 
 			{
 
-				variables[i-1]=new EntradaExpresion(node.ChildNodes[i].InnerXml);
+				variables[i-1]=new EntradaExpresion(node.ChildNodes[i].InnerText);
 
 			}
 
@@ -661,6 +662,9 @@ namespace SmartSciCalc
 
             string nvar = "";
             form.PushLocals();
+            // The locals pushed here are popped again even when the evaluation fails.
+            try
+            {
 
 			// The chosen variable must be a plain name; anything else raises ErrorCalcNotAName.
 			if(!variables[independ].IsNombre(ref nvar))
@@ -677,9 +681,12 @@ namespace SmartSciCalc
             // stack balanced.
             form.popStack();
 
-            form.PopLocals();
-
             return resultado;
+            }
+            finally
+            {
+            form.PopLocals();
+            }
 
 			}
 

@@ -131,12 +131,14 @@ namespace SmartSciCalc
 		}
 
 		/// <summary>
-		/// Tanh divides the sinh and cosh formulas. For large |x| both terms overflow to infinity
-		/// and the quotient becomes NaN instead of ±1.
+		/// Tanh divides the sinh and cosh formulas; a real number goes to Math.Tanh, as for large
+		/// |x| both terms would overflow to infinity and the quotient become NaN instead of ±1.
 		/// </summary>
 		public static EntradaStack Tanh(FormCalc form)
 		{
 			EntradaStack x = form.popStack();
+			if (x is EntradaDouble)
+				return form.pushStack(Math.Tanh(x.ToDouble())).SetLabel("Tanh("+x+")");
 			EntradaStack two = new EntradaDouble(2);
 			EntradaStack sinhx = (x.Exp()-x.Neg().Exp())/two;
 			EntradaStack coshx = (x.Exp()+x.Neg().Exp())/two;

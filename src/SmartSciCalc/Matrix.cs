@@ -628,12 +628,17 @@ namespace SmartSciCalc
 					// argument is popped after it.
 					form.popStack();
 					i      = form.popStack().ToInteger();
+					if( i < 0 || i >= dim1 )
+						FormCalc.Error(ErrorCalc.ErrorCalcInvalidParameter);
 					form.pushStack(new Vector(matrix[i]));
 					return true;
 				case "SETROW":
 					form.popStack();
 					i      = form.popStack().ToInteger();
 					v      = (Vector) form.popStack();
+					// The row must be as long as the matrix is wide.
+					if( v.coords.Length != dim2 )
+						FormCalc.Error(ErrorCalc.ErrorCalcInvalidDim);
 					matrix[i] = (EntradaStack[]) v.coords.Clone();
 					form.pushStack(this);
 					return true;
@@ -940,7 +945,8 @@ namespace SmartSciCalc
 			Rectangle celda;
 			celda = new Rectangle();
 			
-			g.FillRectangle(new SolidBrush(fondo),rect);
+			using (Brush brushFondo = new SolidBrush(fondo))
+				g.FillRectangle(brushFondo,rect);
 
 			// Dibuja primero la matriz
 			
@@ -991,6 +997,7 @@ namespace SmartSciCalc
 			poly[3].Y = r.Top;
 
 			DrawPolyline(g,p,poly);
+			p.Dispose();
 
 			RenderExpresion.ReleaseReduced();
 

@@ -84,7 +84,7 @@ namespace SmartSciCalc
 									token = match.token.Substring(2);
 									// The matched negative number is changed in place to its
 									// absolute value, so the tree being checked is modified.
-									valorComprobar.token = (-d).ToString();
+									valorComprobar.token = (-d).ToString(FormCalc.nfi);
 								}
 								break;
 							}
@@ -170,7 +170,11 @@ namespace SmartSciCalc
 
 			if (v.hijos != null)
 				for (int i = 0; i < v.hijos.Length; i ++)
+				{
 					v.hijos[i] = ReplaceExpresiones(matches, v.hijos[i]);
+					if (v.hijos[i] == null)
+						return null;
+				}
 
 			return v;
 		}

@@ -89,6 +89,20 @@ namespace SmartSciCalc.Tests
 		}
 
 		[Fact]
+		public void SetRowTakesOnlyARowAsWideAsTheMatrix()
+		{
+			FormCalc f = Calc.Nueva();
+			Lineas(f, "[5,6]", "1", "[[1,2][3,4]]");
+			Calc.Funcion(f, "Object", "SetRow");
+			Assert.Equal("[[1,2]\n[5,6]]", Calc.Cima(f));
+			Lineas(f, "[7,8,9]", "0", "[[1,2][3,4]]");
+			var cajas = Calc.Dialogos(f, () => Calc.Funcion(f, "Object", "SetRow"));
+			Assert.Contains(cajas, c => c.Contains("ErrorCalcInvalidDim"));
+			Assert.Equal("[[1,2]\n[3,4]]", Calc.Cima(f));
+			Assert.Equal(4, f.SizeStack());
+		}
+
+		[Fact]
 		public void InverseTakesTheLargestPivot()
 		{
 			FormCalc f = Calc.Nueva();

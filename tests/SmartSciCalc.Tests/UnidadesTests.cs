@@ -26,6 +26,29 @@ namespace SmartSciCalc.Tests
 		}
 
 		[Fact]
+		public void AUnitsFileReadsItsFactorsWithAPointInAnyCulture()
+		{
+			string archivo = System.IO.Path.Combine(FormCalc.GetPath(), "units.xml");
+			System.IO.File.WriteAllText(archivo, "<?xml version=\"1.0\"?><units><unit cat=\"Length\" name=\"span\" short=\"span\" units=\"0.2286\"/></units>");
+			var cultura = System.Threading.Thread.CurrentThread.CurrentCulture;
+			try
+			{
+				System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("es-ES");
+				FormCalc f = Calc.Nueva();
+				Calc.Numero(f, "1");
+				Calc.Funcion(f, "Units/Length", "span");
+				Calc.Funcion(f, "Units/Length", "meter");
+				Calc.Funcion(f, "Units", "Convert");
+				Assert.Equal(0.2286, f.GetReg(0).ToDouble(), 9);
+			}
+			finally
+			{
+				System.Threading.Thread.CurrentThread.CurrentCulture = cultura;
+				System.IO.File.Delete(archivo);
+			}
+		}
+
+		[Fact]
 		public void ConstantsComeFromConstantsXmlWithTheirUnits()
 		{
 			FormCalc f = Calc.Nueva();
