@@ -15,7 +15,7 @@ namespace SmartSciCalc
 		public Font font;
 		public int cursorPos;
 		public static Pen blackPen = new Pen(Color.Black);
-		public static Brush brushTexto = new SolidBrush(Color.Red);
+		public Brush brushTexto = new SolidBrush(Color.Red);
 
 		public CalcNumberBox() {
 			bBorrar = false;
@@ -31,10 +31,12 @@ namespace SmartSciCalc
     }
     public void SetColor(int c) {
       ForeColor = System.Drawing.Color.FromArgb(c);
+      brushTexto = new SolidBrush(ForeColor);
     }
 
+    // The box paints with font, so the new font goes there too.
     public void SetFont(int size, int style) {
-      Font = new System.Drawing.Font("Nina", size, (System.Drawing.FontStyle)style);
+      Font = font = new System.Drawing.Font("Nina", size, (System.Drawing.FontStyle)style);
     }
 
     public void Show(int flag) {
@@ -181,7 +183,7 @@ namespace SmartSciCalc
 						if (bPoint) {
 							if (Text.Length > 0 && Text[0] == '-') {
 								Text = Text.Substring(1);
-								cursorPos--;
+								cursorPos = System.Math.Max(0, cursorPos - 1);
 							} else {
 								Text = "-" + Text;
 								cursorPos++;

@@ -516,6 +516,7 @@ namespace SmartSciCalc
           sLines += " " + s;
       }
       while (s != null);
+      f.Close();
 
       if (sLines != null)
       {

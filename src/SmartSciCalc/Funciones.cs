@@ -1566,6 +1566,7 @@ namespace SmartSciCalc
 			MatrixEditor dlg = new MatrixEditor(ini);
 			dlg.freeSize = true;
 			dlg.ShowDialog();
+			dlg.Dispose();
 			return form.pushStack(ini);
 		}
 

@@ -59,6 +59,14 @@ namespace SmartSciCalc
 
 		protected override void Dispose( bool disposing )
 		{
+			if( disposing )
+			{
+				penCabecera.Dispose();
+				brushCabecera.Dispose();
+				brushTexto.Dispose();
+				brushCell.Dispose();
+				brushSelCell.Dispose();
+			}
 			base.Dispose( disposing );
 		}
 

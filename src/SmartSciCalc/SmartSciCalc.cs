@@ -163,7 +163,7 @@ namespace SmartSciCalc
             base.OnPaint(e);
             // Only the top 24 pixels are cleared; the description text is drawn at y 12 below the
             // mode flags.
-            e.Graphics.FillRectangle(new SolidBrush(Color.LightGray), new Rectangle(0, 0, Width, 24));
+            e.Graphics.FillRectangle(brushFondo, new Rectangle(0, 0, Width, 24));
 
             if (form.IsEntradaAlpha())
             {
@@ -210,12 +210,16 @@ namespace SmartSciCalc
             }
 
             if (form.errorFlag)
-                e.Graphics.DrawString("err", form.Font, new SolidBrush(Color.Red), x, 0);
+                e.Graphics.DrawString("err", form.Font, brushError, x, 0);
 
-            e.Graphics.DrawString(textIndicator, new Font("Nina", 7, FontStyle.Regular), new SolidBrush(Color.Gray), 0, 12);
+            e.Graphics.DrawString(textIndicator, fontIndicador, brushIndicador, 0, 12);
         }
 
         public static Brush brushBlack = new SolidBrush(Color.Black);
+        public static Brush brushFondo = new SolidBrush(Color.LightGray);
+        public static Brush brushError = new SolidBrush(Color.Red);
+        public static Brush brushIndicador = new SolidBrush(Color.Gray);
+        public static Font fontIndicador = new Font("Nina", 7, FontStyle.Regular);
     }
 
     #endregion
@@ -256,6 +260,7 @@ namespace SmartSciCalc
         public static Hashtable mapaTeclas;
 
         public static DateTime lastMultiKey;
+        public static Pen penSeparador = new Pen(Color.RoyalBlue);
 
         public CalcEntry(FormCalc form) : base(form)
         {
@@ -319,8 +324,8 @@ namespace SmartSciCalc
 
             y -= ALTURASEPARADOR;
 
-            grf.DrawLine(new Pen(Color.RoyalBlue), 0, y + 1, Width, y + 1);
-            grf.DrawLine(new Pen(Color.RoyalBlue), 0, y + 3, Width, y + 3);
+            grf.DrawLine(penSeparador, 0, y + 1, Width, y + 1);
+            grf.DrawLine(penSeparador, 0, y + 3, Width, y + 3);
 
             // Height of the entry area is measured from the bottom up to the separator; the
             // listener is notified only when it changes so the layout is not redone on every
@@ -403,10 +408,11 @@ namespace SmartSciCalc
                 timerRefresh.Dispose();
 
             // A key press replaces the previous character instead of inserting a new one only when
-            // it comes within TIEMPOMULTIKEY (1200 ms) of the last press and the last character
-            // belongs to this key's cycle; otherwise the first character of the cycle is inserted
-            // at pos and the cursor advances.
-            if (tm.TotalMilliseconds >= TIEMPOMULTIKEY || pre == -1)
+            // it comes within TIEMPOMULTIKEY (1200 ms) of the last press, the last character
+            // belongs to this key's cycle and there is a character before pos, which a finished or
+            // cleared line lacks; otherwise the first character of the cycle is inserted at pos
+            // and the cursor advances.
+            if (tm.TotalMilliseconds >= TIEMPOMULTIKEY || pre == -1 || pos == 0)
             {
                 entrada = entrada.Substring(0, pos) + cout[0] + entrada.Substring(pos);
                 lastChar = cout[0];
@@ -420,8 +426,7 @@ namespace SmartSciCalc
             else pre++;
 
             // Replaces the character just before pos rather than inserting, and pos is left
-            // unchanged; this relies on pos being at least 1, which holds because the previous
-            // press inserted a character and advanced it.
+            // unchanged.
             entrada = entrada.Substring(0, pos - 1) + cout[pre] + entrada.Substring(pos);
             lastChar = cout[pre];
         }
@@ -564,8 +569,9 @@ namespace SmartSciCalc
                     else ShowError(e);
                     return false;
                 }
-                catch (Exception)
+                catch (Exception e)
                 {
+                    ShowError(e);
                     return false;
                 }
             }
@@ -960,11 +966,24 @@ namespace SmartSciCalc
 
         #region TimerRefresh y TimerAlpha
 
+        /// <summary>
+        /// The timers call on a pool thread, so the work is handed to the UI thread, where the
+        /// keys replace the timers. A refresh that comes while a later key's window is still open
+        /// belongs to a timer that key replaced, and leaves the later one alone.
+        /// </summary>
         static public void TimerRefresh(object obj)
         {
-            timerRefresh.Dispose();
-            timerRefresh = null;
             CalcEntry calc = (CalcEntry)obj;
+            if (calc.InvokeRequired)
+            {
+                calc.BeginInvoke(new TimerCallback(TimerRefresh), obj);
+                return;
+            }
+            if ((DateTime.Now - lastMultiKey).TotalMilliseconds < TIEMPOMULTIKEY)
+                return;
+            if (timerRefresh != null)
+                timerRefresh.Dispose();
+            timerRefresh = null;
             // Pushes the last key time an hour into the past so the next press always starts a new
             // character instead of cycling the previous one.
             lastMultiKey = DateTime.Now - new TimeSpan(0, 1, 0, 0, 0);
@@ -974,13 +993,16 @@ namespace SmartSciCalc
         static public void TimerAlpha(object obj)
         {
             CalcEntry c = (CalcEntry)obj;
+            if (c.InvokeRequired)
+            {
+                c.BeginInvoke(new TimerCallback(TimerAlpha), obj);
+                return;
+            }
             if (c.timerCambioModoAlpha != null)
             {
                 c.timerCambioModoAlpha.Change(Timeout.Infinite, Timeout.Infinite);
                 c.timerCambioModoAlpha.Dispose();
                 c.timerCambioModoAlpha = null;
-                // Runs on a thread-pool thread, not the UI thread, since it is a
-                // System.Threading.Timer callback.
                 c.SetEntradaAlpha(!c.bEntradaAlpha);
                 CalcEntry.bCambiadoModo = true;
             }

@@ -80,7 +80,7 @@ namespace SmartSciCalc
 				GarantizaVistaSelToken();
 				// The drawing rectangle is shifted up by offsetY; this is the only place the
 				// scroll takes effect.
-				vs.Draw(e.Graphics,new Rectangle(0,-offsetY,Width,Height-offsetY),debuger.sizeCode,Alineacion.AlineacionCentro, this, Color.White);
+				vs.Draw(e.Graphics,new Rectangle(0,-offsetY,Width,Height+offsetY),debuger.sizeCode,Alineacion.AlineacionCentro, this, Color.White);
 			}
 		}
 		public bool OnRenderToken(Graphics g,TokenRender tr,int x,int y,int idx)

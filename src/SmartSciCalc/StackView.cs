@@ -23,6 +23,7 @@ namespace SmartSciCalc
 		public static Brush brush = new SolidBrush(Color.Black);
 		public static Brush brushNumeros = new SolidBrush(Color.LightSalmon);
 		public static Brush brushArrow = new SolidBrush(Color.DarkGray);
+		public static Pen penCursor = new Pen(Color.Black);
 
 		public abstract int MargenIzquierdo();
 		public abstract int MargenDerecho();
@@ -61,7 +62,8 @@ namespace SmartSciCalc
 				// stays on one row.
 				DrawMultilineRight(g,s.Substring(0,NCHARS),color,background,cursor,true);
 				x = Width - SIZEPUNTOSSUSPENSIVOS+5;
-				g.DrawString("...",font,new SolidBrush(color),Width-SIZEPUNTOSSUSPENSIVOS,y-SIZECHARY);
+				using(Brush brushPuntos = new SolidBrush(color))
+					g.DrawString("...",font,brushPuntos,Width-SIZEPUNTOSSUSPENSIVOS,y-SIZECHARY);
 			}
 			else
 			{
@@ -116,14 +118,15 @@ namespace SmartSciCalc
 				{
 					if(i == form.cursorPos || (i==s.Length-1 && form.cursorPos == -1))
 					{
-						g.DrawLine(new Pen(Color.Black), x-1,y-SIZECHARY,x-1,y);
+						g.DrawLine(penCursor, x-1,y-SIZECHARY,x-1,y);
 					}
 				}
 				// Rows above the panel are not visible, so drawing stops there.
 				if(y < 0)
-					return;
+					break;
 			}
-		
+			brush.Dispose();
+			bbkg.Dispose();
 		}
 		/// <summary>
 		/// Counts wraps plus newlines, not rows: text that fits on one row returns 0.
@@ -166,7 +169,8 @@ namespace SmartSciCalc
 			Brush brush = new SolidBrush(color);
 			Brush bbkg = new SolidBrush(background);
 
-			g.FillRectangle(bbkg,new Rectangle(0,y-SIZECHARY,Width,SIZECHARY));
+			// The first row's text is drawn at y, so its background starts there too.
+			g.FillRectangle(bbkg,new Rectangle(0,y,Width,SIZECHARY));
 
 			for(int i = 0;i < s.Length;i++)
 			{
@@ -194,10 +198,12 @@ namespace SmartSciCalc
 				{
 					if(i == form.cursorPos || (i==s.Length-1 && form.cursorPos == -1))
 					{                   
-						g.DrawLine(new Pen(Color.Black), x-1,y,x-1,y + SIZECHARY);
+						g.DrawLine(penCursor, x-1,y,x-1,y + SIZECHARY);
 					}
 				}
 			}
+			brush.Dispose();
+			bbkg.Dispose();
 		}
 
 		public virtual void OffsetObject(EntradaStack s,SizeClip size,object n,Graphics g)
@@ -361,8 +367,8 @@ namespace SmartSciCalc
 			// previous frame, so blitting it is still correct.
 			if(bitmap != null)
 			{
-				Graphics g = Graphics.FromImage(bitmap);
-				Render(g);
+				using(Graphics g = Graphics.FromImage(bitmap))
+					Render(g);
 				e.Graphics.DrawImage(bitmap,0,0);
 				return;
 			}
@@ -371,9 +377,13 @@ namespace SmartSciCalc
 		protected override void OnResize(EventArgs e)
 		{
 			base.OnResize (e);
+			if(bitmap != null)
+				bitmap.Dispose();
 			bitmap = new Bitmap(Width,Height);
-			Graphics g = Graphics.FromImage(bitmap);
-			g.FillRectangle(new SolidBrush(Color.White),0,0,Width,Height);
+			using(Graphics g = Graphics.FromImage(bitmap))
+				g.FillRectangle(new SolidBrush(Color.White),0,0,Width,Height);
+			// The new bitmap is blank, so the stack is drawn again whatever changed.
+			Redraw();
 		}
 
         public void Render(Graphics g)

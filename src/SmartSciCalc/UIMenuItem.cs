@@ -17,12 +17,12 @@ namespace SmartSciCalc {
 
     private void UIMenuItem_Click(object sender, System.EventArgs e)
     {
+      FormCalc formCalc = FormCalc.theFormCalc;
+      // Records the stack depth and pops back to it afterwards, even if the script leaves extra
+      // frames or fails.
+      int n = formCalc.Depth();
       try {
-        FormCalc formCalc = FormCalc.theFormCalc;
         Control focus = (Control) menu.formulario.GetFocus();
-        // Records the stack depth and pops back to it afterwards, even if the script leaves extra
-        // frames.
-        int n = formCalc.Depth();
         formCalc.pushStack(menu.formulario);
         code.Eval(formCalc);
         while (formCalc.Depth() > n) formCalc.popStack();
@@ -30,6 +30,7 @@ namespace SmartSciCalc {
         // Restores the focus captured before the script ran.
         if (focus != null) focus.Focus();
       } catch(Exception) {
+        while (formCalc.Depth() > n) formCalc.popStack();
         FormCalc.Error(ErrorCalc.ErrorCalcInFunction);
       }
     }

@@ -73,17 +73,41 @@ namespace SmartSciCalc.Tests
 			{
 				foreach ( char c in g )
 					Calc.Tecla(f, Keys.D0 + (c - '0'));
+				CalcEntry.lastMultiKey = System.DateTime.Now.AddMilliseconds(-CalcEntry.TIEMPOMULTIKEY);
 				CalcEntry.TimerRefresh(f.calcEntry);
 			}
 		}
 
 		[Fact]
-		public void EnterAndASeparatorEndTheTapCycle()
+		public void TheTimersWorkOnTheWindowsThreadAndAStaleOneLeavesTheTapCycle()
+		{
+			FormCalc f = Calc.Nueva();
+			Assert.NotEqual(System.IntPtr.Zero, f.calcEntry.Handle);
+			f.calcEntry._OnKeyDown(new KeyEventArgs(Keys.F9));
+			System.Threading.Thread t = new System.Threading.Thread(() => CalcEntry.TimerAlpha(f.calcEntry));
+			t.Start();
+			t.Join();
+			Assert.False(f.IsEntradaAlpha());
+			Application.DoEvents();
+			Assert.True(f.IsEntradaAlpha());
+			f.calcEntry._OnKeyUp(new KeyEventArgs(Keys.F9));
+			Calc.Tecla(f, Keys.D2);
+			CalcEntry.TimerRefresh(f.calcEntry);
+			Calc.Tecla(f, Keys.D2);
+			Assert.Equal("B", f.textoEntrada);
+		}
+
+		[Fact]
+		public void EnterASeparatorAndClearingEndTheTapCycle()
 		{
 			FormCalc f = Calc.Nueva();
 			Calc.Letras(f);
 			var cajas = Calc.Dialogos(f, () =>
 			{
+				Calc.Tecla(f, Keys.D2);
+				Calc.Escape(f);
+				Calc.Tecla(f, Keys.D2);
+				Calc.Escape(f);
 				foreach ( Keys k in new Keys[] { Keys.D2, Keys.D2, Keys.Enter, Keys.D2, Keys.D2, Keys.D2, Keys.Enter } )
 					Calc.Tecla(f, k);
 			});

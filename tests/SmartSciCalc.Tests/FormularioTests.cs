@@ -109,9 +109,13 @@ namespace SmartSciCalc.Tests
 		}
 
 		[Fact]
-		public void NumberBoxKeepsItsCursorAtTheEndAndDrawsInside()
+		public void NumberBoxKeepsItsCursorInItsTextAndDrawsInside()
 		{
 			CalcNumberBox n = new CalcNumberBox();
+			n.Set(new EntradaString("-1.5"));
+			foreach ( Keys k in new Keys[] { Keys.Left, Keys.Left, Keys.Left, Keys.Left, Keys.F8, Keys.D2 } )
+				Calc.Invocar(n, "OnKeyDown", new KeyEventArgs(k));
+			Assert.Equal("21.5", n.Text);
 			n.Size = new Size(40, 40);
 			n.Set(new EntradaString("123456789012"));
 			Assert.Equal(12, n.cursorPos);

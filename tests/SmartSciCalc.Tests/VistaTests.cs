@@ -110,6 +110,22 @@ namespace SmartSciCalc.Tests
 			Assert.Equal("*", f.calcEntry.LabelFunction.Text);
 		}
 
+		[Fact]
+		public void TheStackIsDrawnAgainWhenOnlyItsWidthChanges()
+		{
+			FormCalc f = Calc.Nueva();
+			Calc.Numero(f, "123");
+			StackView v = f.stackView;
+			for ( int vez = 0; vez < 2; vez++ )
+			{
+				if ( vez == 1 ) v.Width += 20;
+				using ( Bitmap b = new Bitmap(v.Width, v.Height) )
+				using ( Graphics g = Graphics.FromImage(b) )
+					Calc.Invocar(v, "OnPaint", new PaintEventArgs(g, v.ClientRectangle));
+			}
+			Assert.NotEqual(Color.White.ToArgb(), v.bitmap.GetPixel(v.Width - 5, v.Height - 8).ToArgb());
+		}
+
 		static Bitmap Dibujo(string expresion, ref SizeClip size)
 		{
 			EntradaExpresion e = new EntradaExpresion(expresion);
