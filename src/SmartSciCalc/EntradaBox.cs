@@ -31,7 +31,8 @@ namespace SmartSciCalc
 
 			// Corners are normalised with Min and Abs because DrawRectangle does not accept
 			// negative width or height.
-			gr.DrawRectangle(new Pen(color),Math.Min(p1.X,p2.X),Math.Min(p1.Y,p2.Y),Math.Abs(p2.X-p1.X),Math.Abs(p2.Y-p1.Y));
+			using (Pen pen=new Pen(color))
+				gr.DrawRectangle(pen,Math.Min(p1.X,p2.X),Math.Min(p1.Y,p2.Y),Math.Abs(p2.X-p1.X),Math.Abs(p2.Y-p1.Y));
 
 
 

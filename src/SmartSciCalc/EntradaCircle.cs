@@ -36,7 +36,8 @@ namespace SmartSciCalc
 
 			int radio=(int)Math.Sqrt(aux);
 
-			gr.DrawEllipse(new Pen(color),centro.X-radio,centro.Y-radio,2*radio,2*radio);
+			using (Pen pen=new Pen(color))
+				gr.DrawEllipse(pen,centro.X-radio,centro.Y-radio,2*radio,2*radio);
 
 			}
 

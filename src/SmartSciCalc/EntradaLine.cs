@@ -27,7 +27,8 @@ namespace SmartSciCalc
 			Point p2=picture.WorldToView(fin);
 
 			// Uses the primitive's own colour; the default pen passed in is ignored.
-			gr.DrawLine(new Pen(color),p1.X,p1.Y,p2.X,p2.Y);
+			using (Pen pen=new Pen(color))
+				gr.DrawLine(pen,p1.X,p1.Y,p2.X,p2.Y);
 
 			}
 

@@ -60,13 +60,19 @@ namespace SmartSciCalc
 		public EntradaStack SetMemory(FormCalc form)
 		{
 			form.DoWait();
+			try
+			{
 			EntradaStack val = EntradaStack.FromString(valor);
  			// Remove before assignment so the delayed entry under this key is replaced by the real
  			// value.
  			form.memorias.Remove(key);
  			form.memorias[key] = val;
-			form.TerminateWait();
 			return val;
+			}
+			finally
+			{
+			form.TerminateWait();
+			}
 		}
 		public override bool GetFromMemoria(FormCalc form)
 		{

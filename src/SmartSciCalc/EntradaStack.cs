@@ -106,9 +106,11 @@ namespace SmartSciCalc
 			Iterador it;
 			try { it = GetIterator(); }
 			catch (Exception ) { return this; }
-			// The do/while runs the body before testing AtEnd, so First must return a real
-			// element; an empty collection would call Simplify on null.
+			// The do/while runs the body before testing AtEnd, so an empty collection, whose
+			// First reports the end, is returned as it is.
 			EntradaStack e = it.First();
+			if (it.AtEnd())
+				return this;
 			do
 			{
 				e.Simplify(form,s);

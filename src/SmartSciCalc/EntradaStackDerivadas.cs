@@ -78,9 +78,8 @@ namespace SmartSciCalc
 			string valor = "<"+this.GetType().Name + "><objects>";
 			foreach ( string k in map.Keys)
 			{
-				// Keys and values are inserted without escaping, so a key containing '<' or '&'
-				// produces XML that will not reload.
-				valor += "<item><key>"+k+"</key><value>"+((EntradaStack)map[k]).ToStringRecoverable()+"</value></item>";				
+				// Keys are escaped, so a key containing '<' or '&' reloads.
+				valor += "<item><key>"+System.Security.SecurityElement.Escape(k)+"</key><value>"+((EntradaStack)map[k]).ToStringRecoverable()+"</value></item>";				
 			}
 			valor += "</objects></" + this.GetType().Name + ">";
 			return valor;
@@ -91,7 +90,7 @@ namespace SmartSciCalc
 			for ( int i = 0; i < list.ChildNodes.Count; i++ )
 			{
 				XmlNode hijo = list.ChildNodes.Item(i);
-				string key=hijo.ChildNodes.Item(0).InnerXml;
+				string key=hijo.ChildNodes.Item(0).InnerText;
 				EntradaStack val=EntradaStack.FromString(hijo.ChildNodes.Item(1).InnerXml);
 				map[key]=val;
 			}

@@ -339,7 +339,7 @@ namespace SmartSciCalc
 			}
 			puntoWorldCursor=c;
 			SetStatusText(String.Format("X={0:n},Y={1:n}",c.x,c.y));
-			Graphics.FromImage((Bitmap)picture);
+			Graphics.FromImage((Bitmap)picture).Dispose();
 			this.pictureBoxGraph.Refresh();
 		}
 		public void SetModeString(string s) {

@@ -389,7 +389,7 @@ namespace SmartSciCalc
 
 
 			// Undo state is saved before plotting because evaluation changes form state, and it is
-			// restored at the end.
+			// restored at the end, also when an object fails to render.
 			ArrayList undos=form.SaveUndo();
 
 			// Dibujar un fondo a la figura
@@ -403,6 +403,7 @@ namespace SmartSciCalc
 			DrawAxis(gr);
 
 
+			try {
 
 			for (int i=0;i<objetos.Count();i++) {
 
@@ -426,9 +427,17 @@ namespace SmartSciCalc
 
 				}
 
+			} finally {
+
 			Cursor.Current=Cursors.Default;
 
 			form.RestoreUndo(undos);
+
+			gr.Dispose();
+
+			blanco.Dispose();
+
+			}
 
 		}
 

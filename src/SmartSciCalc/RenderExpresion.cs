@@ -226,9 +226,8 @@ namespace SmartSciCalc {
             if (valor.hijos != null) {
               mensura.Width += SIZEPARENTESIS * 2;
               foreach (Parser.ValorStack hijo in valor.hijos) {
-                // Arguments are measured through GetSize, which resets sizeFont to 0, so arguments
-                // always get the normal font regardless of nesting.
-                SizeClip hyo = (SizeClip)GetSize(hijo, g, n);
+                // Arguments are measured in the font they are drawn in.
+                SizeClip hyo = (SizeClip)GetSizeRec(hijo, g, n);
                 mensura.Width += hyo.Width;
                 mensura.Height = Math.Max(mensura.Height, hyo.Height);
               }
@@ -242,7 +241,7 @@ namespace SmartSciCalc {
 		      // Numbers inside a nested expression are formatted in reduced form while it is
 		      // measured.
 		      SetReduced();
-          mensura = GetSize(valor.hijos[0], g, n);
+          mensura = GetSizeRec(valor.hijos[0], g, n);
    		  ReleaseReduced();
         return mensura;
         case Parser.TokenTipo.TokenObject:
@@ -436,8 +435,13 @@ namespace SmartSciCalc {
               }
               return true;
 						}
-					case Parser.TokenTipo.TokenExpresion:
-						return DrawRec(valor.hijos[0], g, rect, n, fondo);
+					case Parser.TokenTipo.TokenExpresion: {
+						// Drawn in the reduced format it was measured in.
+						SetReduced();
+						bool rc = DrawRec(valor.hijos[0], g, rect, n, fondo);
+						ReleaseReduced();
+						return rc;
+					}
 					case Parser.TokenTipo.TokenObject: {
               EntradaStack es = valor.GetEntradaStack();
               return es.Draw(g, rect, es.GetSize(g, n), Alineacion.AlineacionCentro, n, fondo);
@@ -451,7 +455,8 @@ namespace SmartSciCalc {
       // Each draw starts at the normal font, matching GetSize.
       sizeFont = 0; // Poner la fuente por defecto
 			// Pintar en blanco el rectangulo
-			g.FillRectangle(new SolidBrush(fondo), rect);
+			using (Brush brushFondo = new SolidBrush(fondo))
+				g.FillRectangle(brushFondo, rect);
       return DrawRec(valor, g, ComputeDrawRect(rect, size, a), n, fondo);
     }
 

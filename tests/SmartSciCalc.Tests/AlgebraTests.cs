@@ -19,6 +19,9 @@ namespace SmartSciCalc.Tests
 			Assert.Equal("'2*X+3'", Aplicar("DervX", "'X^2+3*X'"));
 			Assert.Equal("'X^2'", Aplicar("IntegX", "'2*X'"));
 			Assert.Equal("'X'", Aplicar("Simplify", "'X*1+0'"));
+			FormCalc f = Calc.Nueva();
+			Calc.Linea(f, "{}");
+			Assert.Empty(Calc.Dialogos(f, () => Calc.Funcion(f, "Alg", "Simplify")));
 		}
 
 		[Fact]

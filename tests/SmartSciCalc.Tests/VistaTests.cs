@@ -143,6 +143,10 @@ namespace SmartSciCalc.Tests
 			Dibujo("X", ref x);
 			Dibujo("X^2", ref potencia);
 			Assert.True(potencia.Height < 2 * x.Height);
+			SizeClip antes = null, despues = null;
+			Dibujo("Z^2+X^SIN(Y)", ref antes);
+			Dibujo("X^SIN(Y)+Z^2", ref despues);
+			Assert.Equal(antes.Width, despues.Width);
 			Bitmap b = Dibujo("-X", ref menos);
 			int oscuros = 0;
 			for ( int i = 0; i < RenderExpresion.SIZEPARENTESIS + 1; i++ )
