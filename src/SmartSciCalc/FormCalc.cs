@@ -270,7 +270,9 @@ namespace SmartSciCalc
         Error(ErrorCalc.ErrorCalcInternal);
     }
 
-    public static NumberFormatInfo nfi;
+    // Set from the start, as the functions and constants.xml are read before the constructor
+    // assigns it.
+    public static NumberFormatInfo nfi = CultureInfo.InvariantCulture.NumberFormat;
 
     static public void SetPrecis(int n)
     {
